@@ -1,0 +1,41 @@
+using UnityEngine;
+
+namespace quicken
+{
+	/// <summary>
+	/// Saves and restores the hero's transform for debug checkpoints.
+	/// </summary>
+	public class DebugCheckpointClient : MonoBehaviour
+	{
+		/// <summary>
+		/// Static, so one checkpoint is shared by every instance.
+		/// </summary>
+		private static TransformState state;
+
+		private void OnEnable()
+		{
+			DebugCommandManager.onCheckpoinCapture += OnCheckpoinCapture;
+			DebugCommandManager.onCheckpointRecall += OnCheckpointRecall;
+		}
+
+		private void OnDisable()
+		{
+			DebugCommandManager.onCheckpoinCapture -= OnCheckpoinCapture;
+			DebugCommandManager.onCheckpointRecall -= OnCheckpointRecall;
+		}
+
+		private void OnCheckpoinCapture()
+		{
+			// Only the object on the hero layer 7 captures or restores.
+			if (gameObject.layer == 7)
+				state = new TransformState(transform, false);
+		}
+
+		private void OnCheckpointRecall()
+		{
+			// Recall before any capture finds no state stored yet.
+			if (gameObject.layer == 7)
+				state.Apply(transform, false);
+		}
+	}
+}
