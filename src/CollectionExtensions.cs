@@ -72,9 +72,8 @@ public static class CollectionExtensions
 
     public delegate int WeightGetter<T>(T item);
     /// <summary>
-    /// Total weight is summed first, then the running sum is compared to a target in 0..max. A
-    /// target of 0 always picks the first item, so with weights {2,3} the first item wins 3 of 6
-    /// draws, not 2 of 5.
+    /// Total weight is summed first, then the running sum is compared to a target in 1..max, so
+    /// with weights {2,3} the first item wins 2 of 5 draws and a zero weight is never picked.
     /// </summary>
     public static T GetWeightedRandomElement<T>(this T[] array, WeightGetter<T> weight)
     {
@@ -85,7 +84,7 @@ public static class CollectionExtensions
 
         // The int overload of Random.Range excludes the upper bound, so max+1 lets the target
         // reach max.
-        float target = Random.Range(0, max+1);
+        float target = Random.Range(1, max+1);
 
         int accum = 0;
         for (int i = 0; i < array.Length; i++)
@@ -105,7 +104,7 @@ public static class CollectionExtensions
         foreach (T a in list)
             max += weight(a);
 
-        float target = Random.Range(0, max+1);
+        float target = Random.Range(1, max+1);
 
         int accum = 0;
         for (int i = 0; i < list.Count; i++)
@@ -129,7 +128,7 @@ public static class CollectionExtensions
         foreach (int a in weights)
             max += a;
 
-        float target = Random.Range(0, max+1);
+        float target = Random.Range(1, max+1);
 
         int accum = 0;
         for (int i = 0; i < weights.Length; i++)
@@ -143,13 +142,13 @@ public static class CollectionExtensions
     }
 
     /// <summary>
-    /// Each pass swaps a random one of the first i slots into slot 0, so it stays in place on an
-    /// empty list.
+    /// Each pass swaps a random one of the first i slots into slot i-1 (Fisher-Yates), so it stays
+    /// in place on an empty list.
     /// </summary>
     public static void Shuffle<T>(this IList<T> list)
     {
         for (int i = list.Count; i > 0; i--)
-            list.Swap(0, Random.Range(0, i));
+            list.Swap(i - 1, Random.Range(0, i));
     }
 
     public static void Swap<T>(this IList<T> list, int i, int j)

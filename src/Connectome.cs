@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Sirenix.Serialization;
+using quicken;
 
 /// <summary>
 /// Stores sites (2D points) and a bool[,] connectome that represents neighbours
@@ -400,7 +401,7 @@ public class Connectome
                 int n = sorted[j].Key;
                 // Skips pairs already linked from the other side, so each pair holds one direction
                 // only.
-                if (!connectome[n, i])
+                if (n != i && !connectome[n, i])
                 {
                     connectome[i, n] = true;
                     num++;
@@ -451,7 +452,7 @@ public class Connectome
                         {
                             Vector2 x = sites[j];
                             Vector2 y = sites[m];
-                            if (a == x || a == y || b == x || b == y)
+                            if (!connectome[j, m] || a == x || a == y || b == x || b == y)
                                 continue;
                             if (IsIntersecting(a, b, x, y))
                             {
@@ -636,8 +637,8 @@ public class Connectome
 
     public static bool IsPointOnSegment(Vector2 point, Vector2 a, Vector2 b)
     {
-        // float.Epsilon is the smallest positive float, so these checks need near-exact equality.
-        var e = float.Epsilon;
+        // A small tolerance, so float rounding in the intersection does not miss the segment.
+        var e = 0.0001f;
 
         if ((point.x - Mathf.Max(a.x, b.x)) > e || Mathf.Min(a.x, b.x) - point.x > e ||
             (point.y - Mathf.Max(a.y, b.y)) > e || Mathf.Min(a.y, b.y) - point.y > e)

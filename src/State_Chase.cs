@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using UnityEngine;
-using Timeout = NorvarixUIUtils.Utils.Timeout;
 namespace quicken
 {
     public class State_Chase : FSMState

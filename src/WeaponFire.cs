@@ -1,4 +1,3 @@
-using Capsaicin;
 using System;
 using System.Collections.Generic;
 using System.Linq;
