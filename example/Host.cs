@@ -44,6 +44,8 @@ namespace quicken.Example {
             var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             string arg(int i) => w.Length > i ? w[i] : throw new ArgumentException($"'{line}': missing argument");
             float num(int i) => float.Parse(arg(i), CultureInfo.InvariantCulture);
+            // Object names may hold spaces: a name is the rest of the line, or all but its last word.
+            string name(int drop = 0) => string.Join(" ", w.Skip(1).Take(w.Length - 1 - drop));
             var player = ReInput.players.GetSystemPlayer();
             switch (w[0]) {
                 case "wait": EngineLoop.Seconds(num(1)); break;
@@ -51,21 +53,21 @@ namespace quicken.Example {
                 case "key": Input.SetKey(Enum.Parse<KeyCode>(arg(1)), arg(2) == "down"); break;
                 case "axis": player.SetAxis((int)Enum.Parse<ActionID>(arg(1)), num(2)); break;
                 case "button": player.SetButton((int)Enum.Parse<ActionID>(arg(1)), arg(2) == "down"); break;
-                case "click": ExecuteEvents.Click(Find(arg(1))); break;
-                case "hover": ExecuteEvents.Hover(Find(arg(1))); break;
-                case "drag": ExecuteEvents.Drag(Find(arg(1))); break;
-                case "submit": ExecuteEvents.Submit(Find(arg(1))); break;
-                case "slider": Find(arg(1)).GetComponentInChildren<Slider>().value = num(2); break;
-                case "toggle": Find(arg(1)).GetComponentInChildren<Toggle>().isOn = arg(2) == "on"; break;
-                case "dump": if (w.Length > 1) DumpObject(Find(arg(1))); else Dump(); break;
+                case "click": ExecuteEvents.Click(Find(name())); break;
+                case "hover": ExecuteEvents.Hover(Find(name())); break;
+                case "drag": ExecuteEvents.Drag(Find(name())); break;
+                case "submit": ExecuteEvents.Submit(Find(name())); break;
+                case "slider": Find(name(1)).GetComponentInChildren<Slider>().value = num(w.Length - 1); break;
+                case "toggle": Find(name(1)).GetComponentInChildren<Toggle>().isOn = w[w.Length - 1] == "on"; break;
+                case "dump": if (w.Length > 1) DumpObject(Find(name())); else Dump(); break;
                 case "quit": Application.Quit(); break;
                 default: throw new ArgumentException($"unknown command '{line}'");
             }
         }
 
-        /// <summary>An active object by name or by its path from the scene root.</summary>
+        /// <summary>An active object by name or by the end of its path ("FOV/Value").</summary>
         public static GameObject Find(string name) {
-            var go = EngineLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || PathOf(g) == name));
+            var go = EngineLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || ("/" + PathOf(g)).EndsWith("/" + name)));
             return go ?? throw new ArgumentException($"no active object '{name}'");
         }
 

@@ -62,6 +62,7 @@ namespace quicken.Example {
             Obj("LoadGameFromMapScene").AddComponent<LoadGameFromMapScene>().Set("mapPool", Assets.MapPool);
             Obj("PlayerInputProvider", null, typeof(PlayerInputProvider));
             Obj("FallbackCam", null, typeof(Camera), typeof(fendafen.FallbackCam));
+            Button<PauseButton>("PauseButton", Obj("HUD").transform, "II");
         }
 
         static void Pause() {

@@ -1,9 +1,10 @@
 namespace quicken {
 	public class PauseButton : GenericButton {
 		/// <summary>
-		/// Empty body, so pressing this button has no effect.
+		/// Opens the pause scene over the game.
 		/// </summary>
 		protected override void Submit() {
+			AppNavigator.Open(SceneID.Pause);
 		}
 	}
 }

@@ -57,13 +57,10 @@ namespace quicken
         {
             referenceCache.Initialize();
 
+            Load();
             if (!IsLoadedStateValid())
             {
                 InitializeSaveData();
-            }
-            else
-            {
-                Load();
             }
 
             AppNavigator.onGoto += OnNavigate;

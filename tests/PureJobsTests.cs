@@ -6,10 +6,6 @@ using Xunit;
 
 namespace quicken.Tests
 {
-    [CollectionDefinition("engine", DisableParallelization = true)]
-    public class EngineCollection { }
-
-    [Collection("engine")]
     public class PureJobsTests
     {
         static Vector2 V(float x, float y) => new Vector2(x, y);

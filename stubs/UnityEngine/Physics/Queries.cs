@@ -19,19 +19,17 @@ namespace UnityEngine {
         /// <summary>Slab test of a ray against an axis-aligned box (min..max grown by pad).</summary>
         static bool RayAabb(Vector3 o, Vector3 d, float maxDist, Vector3 min, Vector3 max, float pad) {
             float tmin = 0f, tmax = maxDist;
-            for (int i = 0; i < 3; i++) {
-                float lo = min[i] - pad, hi = max[i] + pad, oi = o[i], di = d[i];
-                if (Math.Abs(di) < 1e-12f) {
-                    if (oi < lo || oi > hi) return false;
-                    continue;
-                }
-                float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
-                if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
-                if (t1 > tmin) tmin = t1;
-                if (t2 < tmax) tmax = t2;
-                if (tmin > tmax) return false;
-            }
-            return true;
+            return Slab(o.x, d.x, min.x - pad, max.x + pad, ref tmin, ref tmax)
+                && Slab(o.y, d.y, min.y - pad, max.y + pad, ref tmin, ref tmax)
+                && Slab(o.z, d.z, min.z - pad, max.z + pad, ref tmin, ref tmax);
+        }
+        static bool Slab(float oi, float di, float lo, float hi, ref float tmin, ref float tmax) {
+            if (di > -1e-12f && di < 1e-12f) return oi >= lo && oi <= hi;
+            float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
+            if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
+            if (t1 > tmin) tmin = t1;
+            if (t2 < tmax) tmax = t2;
+            return tmin <= tmax;
         }
 
         static bool NormalizeDirection(Vector3 direction, ref float maxDistance, out Vector3 d) {

@@ -161,6 +161,7 @@ namespace UnityEngine {
                 n = Math.Max(1, Math.Min(n, 16));
                 float h = dt / n;
                 var solid = ownSolid.ToArray();
+                FindCandidates(body, solid, v * dt);
                 for (int k = 0; k < n; k++) {
                     body.transform.position += Freeze(body, body.velocity) * h;
                     foreach (var e in solid) e.Refresh();
@@ -179,13 +180,33 @@ namespace UnityEngine {
             return v;
         }
 
+        static readonly List<Entry> candidates = new List<Entry>();
+
+        /// <summary>The solid colliders of others near the body's path this step (its AABB swept and grown by its own size).</summary>
+        static void FindCandidates(Rigidbody body, Entry[] solid, Vector3 motion) {
+            Vector3 min = solid[0].shape.min, max = solid[0].shape.max;
+            foreach (var e in solid) { min = Vector3.Min(min, e.shape.min); max = Vector3.Max(max, e.shape.max); }
+            var size = max - min;
+            float grow = Math.Max(size.x, Math.Max(size.y, size.z)) + contactMargin + 0.1f;
+            var g = new Vector3(grow, grow, grow);
+            var sweptMin = Vector3.Min(min, min + motion) - g;
+            var sweptMax = Vector3.Max(max, max + motion) + g;
+            candidates.Clear();
+            for (int i = 0; i < entries.Count; i++) {
+                var o = entries[i];
+                if (o.trigger || !o.collides || ReferenceEquals(o.rb, body)) continue;
+                var s = o.shape;
+                if (s.min.x > sweptMax.x || s.max.x < sweptMin.x || s.min.y > sweptMax.y || s.max.y < sweptMin.y || s.min.z > sweptMax.z || s.max.z < sweptMin.z) continue;
+                candidates.Add(o);
+            }
+        }
+
         static void Resolve(Rigidbody body, Entry[] solid) {
             for (int iter = 0; iter < iterations; iter++) {
                 bool pushed = false;
                 foreach (var e in solid) {
-                    for (int i = 0; i < entries.Count; i++) {
-                        var o = entries[i];
-                        if (o.trigger || !o.collides || (o.rb != null && o.rb == body)) continue;
+                    for (int i = 0; i < candidates.Count; i++) {
+                        var o = candidates[i];
                         if (!e.shape.AabbOverlaps(o.shape, contactMargin)) continue;
                         if (Ignored(e.col, e.layer, o.col, o.layer)) continue;
                         Geo.Penetrate(e.shape, o.shape, out var n, out float depth, out var point);
@@ -207,7 +228,7 @@ namespace UnityEngine {
             if (contacts.ContainsKey(key)) return;
             contacts[key] = new PairRecord {
                 a = e.col, b = o.col, normal = n, point = point, depth = depth,
-                velocityA = body.velocity, velocityB = o.rb != null ? o.rb.velocity : Vector3.zero, massA = body.mass,
+                velocityA = body.velocity, velocityB = o.rb is object ? o.rb.velocity : Vector3.zero, massA = body.mass,
             };
         }
 
@@ -245,8 +266,8 @@ namespace UnityEngine {
                     var o = entries[j];
                     if (!o.collides) continue;
                     if (o.trigger && j < i) continue; // trigger-trigger pairs once
-                    if (t.rb == null && o.rb == null) continue;
-                    if (t.rb != null && t.rb == o.rb) continue;
+                    if (t.rb is null && o.rb is null) continue;
+                    if (ReferenceEquals(t.rb, o.rb)) continue;
                     if (!t.shape.AabbOverlaps(o.shape, 0f)) continue;
                     if (Ignored(t.col, t.layer, o.col, o.layer)) continue;
                     Geo.Penetrate(t.shape, o.shape, out _, out float depth, out _);
