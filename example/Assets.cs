@@ -67,7 +67,52 @@ namespace quicken.Example {
         });
 
         public static CameraConfig CameraConfig => Once("camera", () => Config<CameraConfig>("CameraConfig"));
-        public static FPSControllerConfig FPSControllerConfig => Once("fps", () => Config<FPSControllerConfig>("FPSControllerConfig"));
+
+        static PhysicMaterial Friction(string name, float friction) => new PhysicMaterial { name = name, dynamicFriction = friction, staticFriction = friction };
+
+        /// <summary>Movement as the asset holds it: gravity pulls down with a positive value.</summary>
+        public static FPSControllerConfig FPSControllerConfig => Once("fps", () => {
+            var fps = Config<FPSControllerConfig>("FPSControllerConfig");
+            fps.walkPhysics = Friction("Walk", 0.2f);
+            fps.sprintPhysics = Friction("Sprint", 0f);
+            fps.stopPhysics = Friction("Stop", 1f);
+            fps.gravity = 20f;
+            fps.projectVelocityOnIntent = 0.5f;
+            fps.momentumDegradation = 4f;
+            fps.hoverSpeed = 6f;
+            fps.climbGravityMultiplier = 0.5f;
+            return fps;
+        });
+
+        public static MonsterConfig MonsterConfig => Once("monster", () => Config<MonsterConfig>("MonsterConfig"));
+
+        public static WeaponConfig Rifle => Once("rifle", () => {
+            var rifle = Config<WeaponConfig>("Rifle");
+            rifle.burstsPerMagazine = 6;
+            rifle.rateOfFire = 6f;
+            rifle.reloadDelay = 1.5f;
+            rifle.reloadMessage = "RELOADING";
+            return rifle;
+        });
+
+        public static WeaponLoadout Loadout => Once("loadout", () => {
+            var loadout = Config<WeaponLoadout>("Loadout");
+            loadout.weapons = new[] { Rifle };
+            loadout.defaultWeapon = 0;
+            return loadout;
+        });
+
+        public static CritterConfig HeroConfig => Once("hero", () => {
+            var hero = Config<CritterConfig>("Runner");
+            hero.hitPoints = 100;
+            hero.movement = FPSControllerConfig;
+            hero.loadout = Loadout;
+            hero.monster = MonsterConfig;
+            return hero;
+        });
+
+        /// <summary>The critter prefab: hero when its controller is Human, monster when NPC.</summary>
+        public static GameObject Runner => Once("runner", () => EngineLoop.MakeAsset(() => World.CritterPrefab("Runner", HeroConfig, Critter.Controller.Human)));
 
         public static ScriptableObjectReferenceCache ReferenceCache => Once("refcache", () => {
             var cache = Config<ScriptableObjectReferenceCache>("ReferenceCache");
@@ -96,5 +141,15 @@ namespace quicken.Example {
                 .Set("backGroundMusicSource", music);
             return go;
         }));
+
+        /// <summary>The HUD's bar materials: a segmented-bar shader (per-bar "_Segments") and a plain radial fill.</summary>
+        public static Material SegmentedBarMaterial => Once("mat segmented", () => {
+            var m = new Material(Shader.Find("UI/SegmentedBar")) { name = "SegmentedBar" };
+            m.SetInt("_Segments", 10);
+            return m;
+        });
+        public static Material ProgressBarMaterial => Once("mat progress", () => new Material(Shader.Find("UI/Default")) { name = "ProgressBar" });
+        public static Sound HitMarkerSound => Sound("hitmarker");
+        public static Sound KillMarkerSound => Sound("killmarker");
     }
 }

@@ -62,6 +62,7 @@ namespace quicken.Example {
             Obj("LoadGameFromMapScene").AddComponent<LoadGameFromMapScene>().Set("mapPool", Assets.MapPool);
             Obj("PlayerInputProvider", null, typeof(PlayerInputProvider));
             Obj("FallbackCam", null, typeof(Camera), typeof(fendafen.FallbackCam));
+            World.GameSystems();
             Button<PauseButton>("PauseButton", Obj("HUD").transform, "II");
         }
 
@@ -114,8 +115,7 @@ namespace quicken.Example {
         }
 
         static void Map() {
-            var floor = Obj("Floor", null, new Vector3(0, -0.5f, 0)).AddComponent<BoxCollider>();
-            floor.size = new Vector3(200, 1, 200);
+            World.MapGeometry();
             Obj("LoadGameFromMapScene").AddComponent<LoadGameFromMapScene>().Set("mapPool", Assets.MapPool);
         }
     }

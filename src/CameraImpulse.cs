@@ -31,7 +31,7 @@ namespace quicken
 		{
 			if (obj.owner.isHero)
 			{
-
+				bump.GenerateImpulse();
 			}
 		}
 

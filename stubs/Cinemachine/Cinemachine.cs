@@ -58,6 +58,9 @@ namespace Cinemachine
 
         public List<Impulse> impulses = new List<Impulse>();
 
+        /// <summary>An impulse of the default velocity, straight down.</summary>
+        public void GenerateImpulse() => GenerateImpulse(Vector3.down);
+
         public void GenerateImpulse(Vector3 velocity)
         {
             impulses.Add(new Impulse { velocity = velocity, time = Time.time });

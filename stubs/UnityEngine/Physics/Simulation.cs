@@ -163,9 +163,10 @@ namespace UnityEngine {
                 var solid = ownSolid.ToArray();
                 FindCandidates(body, solid, v * dt);
                 for (int k = 0; k < n; k++) {
-                    body.transform.position += Freeze(body, body.velocity) * h;
+                    var move = Freeze(body, body.velocity) * h;
+                    body.transform.position += move;
                     foreach (var e in solid) e.Refresh();
-                    Resolve(body, solid);
+                    Resolve(body, solid, move);
                 }
             }
             if (own != null) foreach (var e in own) e.Refresh();
@@ -201,7 +202,7 @@ namespace UnityEngine {
             }
         }
 
-        static void Resolve(Rigidbody body, Entry[] solid) {
+        static void Resolve(Rigidbody body, Entry[] solid, Vector3 move) {
             for (int iter = 0; iter < iterations; iter++) {
                 bool pushed = false;
                 foreach (var e in solid) {
@@ -213,9 +214,15 @@ namespace UnityEngine {
                         if (depth < -contactMargin || float.IsNaN(depth)) continue;
                         RecordContact(body, e, o, n, depth, point);
                         if (depth <= slop) continue;
-                        body.transform.position += n * depth;
+                        var fix = n * depth;
+                        if (Respond(body, n, e.col, o.col)) {
+                            // Friction held the body: take back this sub-step's slide along the surface too (no creep on slopes).
+                            var slide = move - n * Vector3.Dot(move, n);
+                            fix -= slide;
+                            move -= slide;
+                        }
+                        body.transform.position += fix;
                         foreach (var s in solid) s.Refresh();
-                        Respond(body, n, e.col, o.col);
                         pushed = true;
                     }
                 }
@@ -232,10 +239,11 @@ namespace UnityEngine {
             };
         }
 
-        static void Respond(Rigidbody body, Vector3 n, Collider a, Collider b) {
+        /// <summary>Removes the velocity into the surface and applies friction; true when friction stopped the sliding.</summary>
+        static bool Respond(Rigidbody body, Vector3 n, Collider a, Collider b) {
             var v = body.velocity;
             float vn = Vector3.Dot(v, n);
-            if (vn >= 0f) return;
+            if (vn >= 0f) return false;
             var vt = v - n * vn;
             float into = -vn;
             v = vt;
@@ -243,8 +251,10 @@ namespace UnityEngine {
             if (bounce > 0f && into > bounceThreshold) v += n * (into * bounce);
             float friction = Combine(a.material?.dynamicFriction ?? 0.6f, b.material?.dynamicFriction ?? 0.6f, a.material?.frictionCombine ?? 0, b.material?.frictionCombine ?? 0);
             float ts = vt.magnitude;
+            bool held = friction > 0f && ts <= friction * into;
             if (ts > 1e-6f && friction > 0f) v -= vt * (Math.Min(ts, friction * into) / ts);
             body.velocity = Freeze(body, v);
+            return held;
         }
 
         static float Combine(float x, float y, PhysicMaterialCombine mx, PhysicMaterialCombine my) {
