@@ -99,6 +99,7 @@ namespace quicken.Example {
                         case Camera cam when cam.enabled: seen.Add($"camera fov={F(cam.fieldOfView)}"); break;
                     }
                 }
+                if (go.transform.localScale != Vector3.one) seen.Insert(0, $"scale={F(go.transform.localScale)}");
                 output($"  {PathOf(go)} {F(go.transform.position)}{(seen.Count > 0 ? " " + string.Join(" ", seen) : "")}");
             }
         }

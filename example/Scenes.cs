@@ -63,7 +63,9 @@ namespace quicken.Example {
             Obj("PlayerInputProvider", null, typeof(PlayerInputProvider));
             Obj("FallbackCam", null, typeof(Camera), typeof(fendafen.FallbackCam));
             World.GameSystems();
-            Button<PauseButton>("PauseButton", Obj("HUD").transform, "II");
+            var hud = Obj("HUD").transform;
+            Button<PauseButton>("PauseButton", hud, "II");
+            Hud.Build(hud);
         }
 
         static void Pause() {

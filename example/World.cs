@@ -41,7 +41,7 @@ namespace quicken.Example {
             Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200));
             Box("RunWall", new Vector3(2, 4, 30), new Vector3(1, 8, 50));
             Box("ClimbWall", new Vector3(-10, 1.5f, 20.5f), new Vector3(6, 3, 1));
-            Box("SteepSlope", new Vector3(-20, 0, 10), new Vector3(8, 1, 12), new Vector3(-70, 0, 0));
+            Box("SteepSlope", new Vector3(-20, 0, 10), new Vector3(8, 1, 12), new Vector3(-64, 0, 0));
             Spawn(Assets.Runner, "Hero", new Vector3(0, 0.05f, 0), quicken.Critter.Controller.Human);
             Spawn(Assets.Runner, "Buddy", new Vector3(-5, 0.05f, 0), quicken.Critter.Controller.NPC);
         }
@@ -61,9 +61,9 @@ namespace quicken.Example {
             critter.config = config;
             critter.controller = controller;
             var capsule = go.AddComponent<CapsuleCollider>();
-            capsule.center = new Vector3(0, 1, 0);
-            capsule.height = 2f;
-            capsule.radius = 0.5f;
+            capsule.center = new Vector3(0, 1.1f, 0);
+            capsule.height = 1.8f;
+            capsule.radius = 0.4f;
             var feet = go.AddComponent<SphereCollider>();
             feet.center = new Vector3(0, 0.25f, 0);
             feet.radius = 0.25f;
@@ -80,6 +80,7 @@ namespace quicken.Example {
             go.AddComponent<Collector>();
             Obj("Skin", go.transform, typeof(CritterSkin));
             Obj("Weapon", eyes.transform).AddComponent<WeaponController>().owner = critter;
+            Hud.BuildCritterStatus(go.transform);
             return go;
         }
     }

@@ -239,6 +239,7 @@ namespace UnityEngine {
                 case GameObject go:
                     bool was = go.activeInHierarchy && !Suspended(go);
                     DestroyTree(go, was);
+                    MarkDestroyed(go);
                     if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                     else go.MoveToScene(default);
                     break;
@@ -260,6 +261,7 @@ namespace UnityEngine {
             }
         }
 
+        /// <summary>Every behaviour of the tree hears OnDisable and OnDestroy while the tree is still whole; then it is gone.</summary>
         static void DestroyTree(GameObject go, bool active) {
             foreach (var c in go.components.ToArray()) {
                 if (c is MonoBehaviour mb) {
@@ -267,9 +269,13 @@ namespace UnityEngine {
                     if (mb.awoken) SendMessage(mb, "OnDestroy");
                     behaviours.Remove(mb);
                 }
-                c.destroyed = true;
             }
             foreach (var child in go.transform.children.ToArray()) DestroyTree(child.gameObject, active && child.gameObject.activeSelf);
+        }
+
+        static void MarkDestroyed(GameObject go) {
+            foreach (var child in go.transform.children) MarkDestroyed(child.gameObject);
+            foreach (var c in go.components) c.destroyed = true;
             go.destroyed = true;
         }
 

@@ -29,7 +29,7 @@ namespace UnityEngine {
         public GameObject gameObject => this;
         public Scene scene => transform.root.gameObject.sceneField;
         public bool activeSelf => active;
-        public bool activeInHierarchy => !destroyed && active && (transform.parent == null ? !scene.isAsset : transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !destroyed && active && (transform.parent is null ? !scene.isAsset : transform.parent.gameObject.activeInHierarchy);
         public bool isStatic { get; set; }
 
         public void SetActive(bool value) {
@@ -98,7 +98,7 @@ namespace UnityEngine {
         public T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInParent<T>(bool includeInactive = false) {
             var list = new List<T>();
-            for (var t = transform; t != null; t = t.parent) {
+            for (var t = transform; t is object; t = t.parent) {
                 if (includeInactive || t.gameObject.activeInHierarchy || t.gameObject.scene.isAsset) list.AddRange(t.gameObject.GetComponents<T>());
             }
             return list.ToArray();

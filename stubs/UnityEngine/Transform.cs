@@ -17,24 +17,24 @@ namespace UnityEngine {
         internal void TakeOver(Transform old) {
             localPos = old.localPos; localRot = old.localRot; localScl = old.localScl;
             parentField = old.parentField;
-            if (parentField != null) parentField.children[parentField.children.IndexOf(old)] = this;
+            if (parentField is object) parentField.children[parentField.children.IndexOf(old)] = this;
             foreach (var c in old.children) { c.parentField = this; children.Add(c); }
             old.children.Clear();
         }
 
         public Transform parent { get => parentField; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t.parentField != null) t = t.parentField; return t; } }
+        public Transform root { get { var t = this; while (t.parentField is object) t = t.parentField; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-        public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
-        public void SetAsLastSibling() { if (parentField != null) { parentField.children.Remove(this); parentField.children.Add(this); } }
-        public void SetAsFirstSibling() { if (parentField != null) { parentField.children.Remove(this); parentField.children.Insert(0, this); } }
+        public int GetSiblingIndex() => parentField is null ? 0 : parentField.children.IndexOf(this);
+        public void SetAsLastSibling() { if (parentField is object) { parentField.children.Remove(this); parentField.children.Add(this); } }
+        public void SetAsFirstSibling() { if (parentField is object) { parentField.children.Remove(this); parentField.children.Insert(0, this); } }
         public Transform Find(string n) {
             foreach (var c in children) if (c.name == n) return c;
             return null;
         }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
+        public bool IsChildOf(Transform p) { for (var t = this; t is object; t = t.parentField) if (t == p) return true; return false; }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays) {
@@ -43,14 +43,14 @@ namespace UnityEngine {
             bool was = go.activeInHierarchy;
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scl = lossyScale;
             var sc = go.scene;
-            if (parentField != null) parentField.children.Remove(this);
+            if (parentField is object) parentField.children.Remove(this);
             else go.MoveToScene(default);
             parentField = p;
             if (p != null) p.children.Add(this);
             else go.MoveToScene(sc.IsValid() ? sc : EngineLoop.CreationScene());
             if (worldPositionStays) {
                 position = pos; rotation = rot;
-                var ps = p == null ? Vector3.one : p.lossyScale;
+                var ps = p is null ? Vector3.one : p.lossyScale;
                 localScale = new Vector3(Div(scl.x, ps.x), Div(scl.y, ps.y), Div(scl.z, ps.z));
             }
             EngineLoop.ActivationChanged(go, was);
@@ -63,18 +63,18 @@ namespace UnityEngine {
         public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
         public Vector3 position {
-            get => parentField == null ? localPos : parentField.TransformPoint(localPos);
-            set => localPos = parentField == null ? value : parentField.InverseTransformPoint(value);
+            get => parentField is null ? localPos : parentField.TransformPoint(localPos);
+            set => localPos = parentField is null ? value : parentField.InverseTransformPoint(value);
         }
         public Quaternion rotation {
-            get => parentField == null ? localRot : parentField.rotation * localRot;
-            set => localRot = (parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value).normalized;
+            get => parentField is null ? localRot : parentField.rotation * localRot;
+            set => localRot = (parentField is null ? value : Quaternion.Inverse(parentField.rotation) * value).normalized;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale {
             get {
                 var s = localScl;
-                for (var t = parentField; t != null; t = t.parentField) s = Vector3.Scale(s, t.localScl);
+                for (var t = parentField; t is object; t = t.parentField) s = Vector3.Scale(s, t.localScl);
                 return s;
             }
         }
@@ -86,7 +86,7 @@ namespace UnityEngine {
         public Matrix4x4 localToWorldMatrix {
             get {
                 var m = Matrix4x4.TRS(localPos, localRot, localScl);
-                return parentField == null ? m : parentField.localToWorldMatrix * m;
+                return parentField is null ? m : parentField.localToWorldMatrix * m;
             }
         }
         public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;

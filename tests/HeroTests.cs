@@ -1,0 +1,189 @@
+using System.Linq;
+using quicken.Example;
+using UnityEngine;
+using Xunit;
+
+namespace quicken.Tests {
+    /// <summary>J7, J12, J19: the hero moves, the camera follows.</summary>
+    public class HeroTests : GameTest {
+        Critter hero => ServiceLocator.Get<CritterManager>().hero;
+        FPSController fps => hero.fps;
+
+        void StartMap() {
+            Start("Game");
+            Run("wait 0.5");
+        }
+
+        void Place(Vector3 position, float yaw = 0) {
+            fps.Teleport(position);
+            fps.transform.rotation = Quaternion.Euler(0, yaw, 0);
+            fps.ClearVelocity();
+            Run("frames 2");
+        }
+
+        [Fact]
+        public void J7_WalkStrafeJumpAndLook() {
+            StartMap();
+            Assert.True(fps.isGrounded);
+            Run("axis Walk 1", "wait 1");
+            Assert.InRange(fps.position.z, 6f, 9f);
+            Assert.InRange(fps.velocity.z, 7.5f, 8.5f);
+            Run("axis Walk 0", "axis Strafe -1", "wait 0.5");
+            Assert.True(fps.velocity.x < -7f);
+            Run("axis Strafe 0", "button Jump down", "frames 6", "button Jump up");
+            Assert.False(fps.isGrounded);
+            Run("wait 1");
+            Assert.True(fps.isGrounded);
+            var yaw = fps.transform.eulerAngles.y;
+            Run("axis LookHorizontal 10", "frames 1", "axis LookHorizontal 0");
+            Assert.Equal(yaw + 6f, fps.transform.eulerAngles.y, 1);
+            ServiceLocator.Get<UserSettings>().isMouseYInverted = true;
+            Run("axis LookVertical 10", "frames 1", "axis LookVertical 0");
+            Assert.Equal(360f - 6f, fps.cameraTarget.localEulerAngles.x, 1);
+        }
+
+        [Fact]
+        public void Sprint_BurnsFuelUntilEmpty_ThenFuelRegens() {
+            StartMap();
+            Place(new Vector3(-40, 0.05f, -40));
+            Run("axis Walk 1", "button Sprint down", "wait 1");
+            Assert.True(fps.isSprinting);
+            Assert.Equal(2f, fps.fuel.remaining, 1);
+            Run("wait 2.2");
+            Assert.False(fps.isSprinting);
+            Assert.True(fps.fuel.remaining < 0.2f);
+            var low = fps.fuel.remaining;
+            Run("button Sprint up", "wait 3");
+            Assert.Equal(low + 1.5f, fps.fuel.remaining, 1);
+        }
+
+        [Fact]
+        public void AirJump_NeedsAFreshPress_AndLandingRestoresIt() {
+            StartMap();
+            Run("button Jump down", "wait 0.3");
+            Assert.Equal(1, fps.airjumpsRemaining);
+            Run("button Jump up", "frames 1", "button Jump down", "frames 2", "button Jump up");
+            Assert.Equal(0, fps.airjumpsRemaining);
+            Assert.True(fps.velocity.y > 5f);
+            Run("wait 2");
+            Assert.True(fps.isGrounded);
+            Assert.Equal(1, fps.airjumpsRemaining);
+        }
+
+        [Fact]
+        public void WallRun_AlongTheWall_AndWallJumpNeedsAFreshPress() {
+            StartMap();
+            Place(new Vector3(0.2f, 0.05f, 8));
+            Run("axis Walk 1", "button Jump down", "frames 10");
+            Assert.True(fps.isWallNearbyOnRight);
+            Assert.True(fps.isWallrunning);
+            Assert.Equal(1, fps.walljumpsRemaining);
+            Run("frames 20");
+            Assert.Equal(1, fps.walljumpsRemaining);
+            Run("button Jump up", "frames 1", "button Jump down", "frames 2", "button Jump up");
+            Assert.Equal(0, fps.walljumpsRemaining);
+            Assert.True(fps.velocity.x < -5f);
+        }
+
+        [Fact]
+        public void Climb_Hover_AndSlideOnASteepSlope() {
+            StartMap();
+            Place(new Vector3(-10, 0.05f, 18.5f));
+            Run("axis Walk 1", "button Jump down", "frames 6");
+            Assert.True(fps.isWallNearbyInFront);
+            Assert.True(fps.isClimbing);
+            Run("button Jump up", "axis Walk 0", "wait 1.5");
+            Place(new Vector3(-40, 0.05f, -40));
+            Run("axis Hover 1", "wait 0.5");
+            Assert.True(fps.velocity.y > 3f);
+            Run("axis Hover 0", "wait 2");
+            Place(new Vector3(-20, 3f, 10.4f));
+            Run("frames 35");
+            Assert.True(fps.isSliding);
+            Assert.True(fps.velocity.z < -2f);
+        }
+
+        [Fact]
+        public void Momentum_IsHeldThroughAShortTouchdown() {
+            StartMap();
+            Place(new Vector3(-40, 0.05f, -40));
+            fps.rigidbody.velocity = new Vector3(0, 6, 25);
+            Run("axis Walk 1", "frames 10");
+            Assert.True(fps.momentum > 5f);
+            var held = fps.momentum;
+            Run("wait 0.8");
+            Assert.True(fps.isGrounded);
+            Assert.True(fps.momentum > 0f);
+            Run("wait 1.5");
+            Assert.Equal(0f, fps.momentum);
+        }
+
+        [Fact]
+        public void J12_FirstHumanBecomesHero_AndTabCyclesIt() {
+            StartMap();
+            var first = hero;
+            Assert.Equal("Hero", first.name);
+            Assert.Equal(CollisionLayer.Hero, first.gameObject.layer);
+            Run("key Tab down", "frames 1", "key Tab up", "frames 1", "key Tab down", "frames 1", "key Tab up", "frames 1");
+            Assert.Equal("Buddy", hero.name);
+            Assert.True(hero.isHero);
+            Assert.Equal(CollisionLayer.Hero, hero.transform.Find("Skin").gameObject.layer);
+            Assert.Equal((Critter.Controller.NPC, CollisionLayer.Monster), (first.controller, first.gameObject.layer));
+            Assert.Equal(CollisionLayer.Monster, first.transform.Find("Skin").gameObject.layer);
+        }
+
+        [Fact]
+        public void J19_CameraFollowsTheHero_FovFollowsSettingAndSpeed_AndIsReleasedOnDespawn() {
+            StartMap();
+            var cam = Camera.main;
+            Assert.Equal(fps.cameraTarget.position, cam.transform.position);
+            Assert.Equal(84f, cam.fieldOfView, 0);
+            Run("axis Walk 1", "button Sprint down", "wait 1.5");
+            Assert.Equal(fps.cameraTarget.position.z, cam.transform.position.z, 1);
+            Assert.True(cam.fieldOfView > 86f);
+            Run("axis Strafe 1", "wait 0.5");
+            Assert.True(cam.transform.eulerAngles.z > 180f && cam.transform.eulerAngles.z < 359f);
+            hero.Despawn();
+            Run("frames 2");
+            var last = cam.transform.position;
+            Run("frames 10");
+            Assert.Equal(last, cam.transform.position);
+            Assert.Equal("VCam Null Target", Find<Cinemachine.CinemachineVirtualCamera>().Follow.name);
+        }
+
+        static string Text(string path) => Host.Find(path).GetComponent<TMPro.TMP_Text>().text;
+        static UnityEngine.UI.Image Image(string path) => Host.Find(path).GetComponent<UnityEngine.UI.Image>();
+
+        [Fact]
+        public void J18_HudFollowsTheHero() {
+            StartMap();
+            Assert.Equal(0.5f, Image("HealthBar/Fill").fillAmount);
+            Assert.True(Image("GroundIndicator/Marker").color.a > 0.4f);
+            var blast = ScriptableObject.CreateInstance<BlastConfig>();
+            blast.damage = 50;
+            blast.radius = 5;
+            blast.dropoff = DG.Tweening.Ease.Linear;
+            new BlastEvent(blast, fps.centerOfMass + Vector3.forward, Vector3.back, false).Invoke();
+            Run("frames 1");
+            Assert.True(Image("DamageIndicator/Arrow").color.a > 0.8f);
+            Run("axis Walk 1", "button Sprint down", "button Shoot down", "wait 1.5");
+            Assert.Equal(56, hero.mort.hp);
+            Assert.Equal(0.28f, Image("HealthBar/Fill").fillAmount, 2);
+            Assert.True(Image("DamageIndicator/Arrow").color.a < 0.1f);
+            Assert.InRange(Host.Find("FuelBar/Fill").transform.localScale.x, 0.4f, 0.6f);
+            Assert.Equal(fps.velocity.magnitude.ToString("00.00"), Text("SpeedOverlay/Label"));
+            Assert.Equal(Color.white, Image("InputOverlay/Forward").color);
+            Assert.True(Image("RightWallIndicator/Marker").color.a > 0.4f);
+            Assert.Equal(0f, Image("Ammo/Fill").fillAmount);
+            Assert.Equal("RELOADING", Text("ReloadMessage/Label"));
+            Assert.True(Host.Find("ReloadMessage/Label").activeInHierarchy);
+            Assert.Equal("1.00", Text("Record01/Value"));
+            Assert.StartsWith("059 FPS", Text("FramePerSecondDisplay/Label"));
+            Place(new Vector3(-40, 0.05f, -40));
+            Run("button Shoot up", "button Jump down", "frames 3", "button Jump up", "frames 2", "button Jump down", "frames 2", "button Jump up", "wait 0.4");
+            Assert.True(Image("GroundIndicator/Marker").color.a < 0.1f);
+            Assert.NotEqual(Color.white, Image("AirJumpCounter/Dot0").color);
+            Assert.Equal(0.5f, Image("CritterStatus/Bar/HealthBar/Fill").fillAmount);
+        }
+    }
+}
