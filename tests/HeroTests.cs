@@ -119,6 +119,16 @@ namespace quicken.Tests {
         }
 
         [Fact]
+        public void Bunnyhop_AJumpRightAfterLandingBoostsSpeed() {
+            StartMap();
+            Place(new Vector3(-40, 0.05f, -40));
+            Run("axis Walk 1", "wait 0.5", "button Jump down", "wait 0.3");
+            Assert.InRange(fps.horizontalVelocity.magnitude, 7f, 9f);
+            Run("wait 0.8");
+            Assert.True(fps.horizontalVelocity.magnitude > 10f);
+        }
+
+        [Fact]
         public void J12_FirstHumanBecomesHero_AndTabCyclesIt() {
             StartMap();
             var first = hero;
