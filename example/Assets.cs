@@ -14,7 +14,7 @@ namespace quicken.Example {
             EngineLoop.onReset += made.Clear;
         }
 
-        static T Once<T>(string key, System.Func<T> make) {
+        public static T Once<T>(string key, System.Func<T> make) {
             if (!made.TryGetValue(key, out var v)) {
                 v = make();
                 made[key] = v;
@@ -22,7 +22,7 @@ namespace quicken.Example {
             return (T)v;
         }
 
-        static T Config<T>(string name) where T : ScriptableObject {
+        public static T Config<T>(string name) where T : ScriptableObject {
             var so = ScriptableObject.CreateInstance<T>();
             so.name = name;
             return so;

@@ -19,8 +19,8 @@ namespace quicken.Example {
             ["Defeat"] = Defeat,
             ["Options"] = Options,
             ["Map01"] = Map,
-            ["Map02"] = Map,
-            ["DebugMap"] = Map,
+            ["Map02"] = () => { Arena.Map(); MapStart(); },
+            ["DebugMap"] = () => { Course.DebugMap(); MapStart(); },
         };
 
         public static void Setup() {
@@ -63,6 +63,8 @@ namespace quicken.Example {
             Obj("PlayerInputProvider", null, typeof(PlayerInputProvider));
             Obj("FallbackCam", null, typeof(Camera), typeof(fendafen.FallbackCam));
             World.GameSystems();
+            Arena.GameSystems();
+            Course.GameSystems();
             var hud = Obj("HUD").transform;
             Button<PauseButton>("PauseButton", hud, "II");
             Hud.Build(hud);
@@ -83,6 +85,7 @@ namespace quicken.Example {
             Button<RestartButton>("RestartButton", null, "Again");
             Button<MapsButton>("MapsButton", null, "Maps");
             Button<MenuButton>("MenuButton", null, "Menu");
+            Course.Victory();
         }
 
         static void Defeat() {
@@ -90,6 +93,7 @@ namespace quicken.Example {
             Obj("QuickRestart", null, typeof(QuickRestart));
             Button<RestartButton>("RestartButton", null, "Retry");
             Button<MenuButton>("MenuButton", null, "Menu");
+            Course.Defeat();
         }
 
         static void Options() {
@@ -118,6 +122,12 @@ namespace quicken.Example {
 
         static void Map() {
             World.MapGeometry();
+            Course.Map01();
+            MapStart();
+        }
+
+        /// <summary>Every map can start a run by itself.</summary>
+        static void MapStart() {
             Obj("LoadGameFromMapScene").AddComponent<LoadGameFromMapScene>().Set("mapPool", Assets.MapPool);
         }
     }

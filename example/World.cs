@@ -29,7 +29,7 @@ namespace quicken.Example {
             speedlines.Set("tube", Obj("Tube", speedlines.transform, typeof(MeshRenderer)).transform);
         }
 
-        static BoxCollider Box(string name, Vector3 position, Vector3 size, Vector3 euler = default) {
+        public static BoxCollider Box(string name, Vector3 position, Vector3 size, Vector3 euler = default) {
             var box = Obj(name, null, position).AddComponent<BoxCollider>();
             box.size = size;
             box.transform.rotation = Quaternion.Euler(euler);
@@ -46,7 +46,7 @@ namespace quicken.Example {
             Spawn(Assets.Runner, "Buddy", new Vector3(-5, 0.05f, 0), quicken.Critter.Controller.NPC);
         }
 
-        static quicken.Critter Spawn(GameObject fab, string name, Vector3 position, quicken.Critter.Controller controller) {
+        public static quicken.Critter Spawn(GameObject fab, string name, Vector3 position, quicken.Critter.Controller controller) {
             var critter = Object.Instantiate(fab, position, Quaternion.identity).GetComponent<quicken.Critter>();
             critter.name = name;
             critter.controller = controller;
