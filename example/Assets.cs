@@ -108,7 +108,17 @@ namespace quicken.Example {
             hero.movement = FPSControllerConfig;
             hero.loadout = Loadout;
             hero.monster = MonsterConfig;
+            hero.audio = CritterAudio;
             return hero;
+        });
+
+        public static CritterAudioConfig CritterAudio => Once("critter audio", () => {
+            var audio = Config<CritterAudioConfig>("CritterAudio");
+            foreach (var f in typeof(CritterAudioConfig).GetFields()) {
+                bool loop = f.Name.EndsWith("Loop");
+                f.SetValue(audio, Sound("critter_" + f.Name, loop, preventDuplicates: loop));
+            }
+            return audio;
         });
 
         /// <summary>The critter prefab: hero when its controller is Human, monster when NPC.</summary>

@@ -25,6 +25,9 @@ namespace quicken.Example {
             cam.AddComponent<CameraImpulse>()
                 .Set("recoil", impulses.AddComponent<CinemachineImpulseSource>())
                 .Set("bump", Obj("Bump", impulses.transform).AddComponent<CinemachineImpulseSource>());
+            Obj("ScreenGrabber", null, typeof(ScreenGrabber));
+            var ghost = Obj("Ghost").AddComponent<FPSGhost>();
+            Obj("Trail", ghost.transform, typeof(TrailRenderer));
             var speedlines = Obj("Speedlines", cam.transform).AddComponent<SpeedlinesController>();
             speedlines.Set("tube", Obj("Tube", speedlines.transform, typeof(MeshRenderer)).transform);
         }
@@ -78,7 +81,10 @@ namespace quicken.Example {
             go.AddComponent<Mortal>();
             go.AddComponent<MonsterFSM>();
             go.AddComponent<Collector>();
-            Obj("Skin", go.transform, typeof(CritterSkin));
+            var skin = Obj("Skin", go.transform, typeof(CritterSkin));
+            skin.AddComponent<StunAnimator>().Set("shakeTarget", skin.transform);
+            go.AddComponent<DebugCheckpointClient>();
+            Obj("Shadow", go.transform).AddComponent<BlobShadowCaster>().Set("quad", Obj("Quad", go.transform, typeof(MeshRenderer)).transform);
             Obj("Weapon", eyes.transform).AddComponent<WeaponController>().owner = critter;
             Hud.BuildCritterStatus(go.transform);
             return go;

@@ -192,6 +192,7 @@ namespace quicken{
     }
 
     void OnButtonBeginDrag(UIAudioHandler uiElement){
+      Play(uiMixer, uiElement.dragAudio, transform);
     }
 
     void OnButtonPress(UIAudioHandler uiElement){

@@ -12,9 +12,8 @@ namespace quicken {
         private void OnScreengrab() {
             var scene = AppNavigator.currentScene;
             var now = DateTime.Now;
-            // Minutes are left out and fields are not zero padded, so different times can produce
-            // the same name and overwrite a file.
-            var stamp = $"{now.Year}{now.Month}{now.Day}{now.Hour}{now.Second}";
+            // Zero padded down to the second, so each second of a day gives its own file name.
+            var stamp = $"{now:yyyyMMddHHmmss}";
             var path = $"bin/screenshots/screenshot_{scene}_{stamp}.png";
             Debug.Log("screen capture: " + path);
             ScreenCapture.CaptureScreenshot(path);

@@ -137,6 +137,8 @@ namespace UnityEngine {
         /// <summary>There is no renderer: the file written is a blank 1x1 PNG.</summary>
         public static void CaptureScreenshot(string filename) {
             var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+            var dir = Path.GetDirectoryName(Path.GetFullPath(filename));
+            Directory.CreateDirectory(dir);
             File.WriteAllBytes(filename, png);
             Console.WriteLine($"[Screenshot] {filename}");
         }

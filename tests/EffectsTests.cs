@@ -1,0 +1,98 @@
+using System.IO;
+using System.Linq;
+using quicken.Example;
+using UnityEngine;
+using Xunit;
+
+namespace quicken.Tests {
+    /// <summary>J20-J23: audio, debug commands, replay and effects.</summary>
+    public class EffectsTests : GameTest {
+        Critter hero => ServiceLocator.Get<CritterManager>().hero;
+
+        static AudioSource[] Playing(string sound) =>
+            Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.clip != null && a.clip.name == sound).ToArray();
+
+        void StartMapFromMenu() {
+            Start();
+            Run("click MapsButton", "wait 0.1", "click MapItem0", "wait 0.5");
+        }
+
+        [Fact]
+        public void J20_EventsPlayTheirSounds_LoopsFadeOut_AndOneShotsAreDestroyed() {
+            StartMapFromMenu();
+            Assert.Single(Playing("music_Map01"));
+            Run("button Jump down", "frames 2", "button Jump up", "wait 0.3");
+            var jump = Assert.Single(Playing("critter_jump"));
+            Assert.Null(jump.transform.parent);
+            Run("wait 0.8");
+            Run("axis Walk 1", "wait 0.5");
+            var walk = Assert.Single(Playing("critter_walkLoop"));
+            Assert.Equal(hero.transform, walk.transform.parent);
+            Assert.Equal(Assets.Group("SFX"), walk.outputAudioMixerGroup);
+            Run("axis Walk 0", "wait 0.3");
+            Assert.True(walk.volume < 0.5f * 0.6f);
+            Run("wait 0.5");
+            Assert.True(walk == null);
+            Run("wait 2.5");
+            Assert.True(jump == null);
+        }
+
+        [Fact]
+        public void UISounds_HoverPressAndDrag_AndDuplicatesOnATransformArePrevented() {
+            Start();
+            Run("hover MapsButton", "drag MapsButton", "frames 1");
+            Assert.Single(Playing("ui_hover"));
+            Assert.Single(Playing("ui_drag"));
+            Run("axis Walk 1");
+            StartMapFromMenuKeepingSession();
+            Run("axis Walk 1", "wait 0.3", "axis Walk 0", "wait 1", "axis Walk 1", "wait 0.3");
+            Assert.DoesNotContain(Playing("critter_walkLoop"), a => a.transform.parent == hero.transform);
+        }
+
+        void StartMapFromMenuKeepingSession() {
+            Run("click MapsButton", "wait 0.1", "click MapItem0", "wait 0.5");
+        }
+
+        [Fact]
+        public void J21_CheckpointReplayToggleAndScreenshot() {
+            Start("Game");
+            Run("wait 0.5");
+            var start = hero.transform.position;
+            Run("key LeftShift down", "key H down", "frames 1", "key H up", "key LeftShift up");
+            Run("axis Walk 1", "wait 1", "axis Walk 0", "wait 0.3");
+            Assert.True(hero.transform.position.z > start.z + 5);
+            Run("key H down", "frames 1", "key H up");
+            Assert.True((start - hero.transform.position).magnitude < 0.01f);
+            var replay = ServiceLocator.Get<ReplayManager>();
+            Run("key R down", "frames 1", "key R up");
+            Assert.Equal(ReplayManager.Status.Recording, replay.GetStatus());
+            Run("key F11 down", "frames 1", "key F11 up", "frames 1");
+            var shot = Log.Split('\n').First(l => l.StartsWith("screen capture: ")).Substring(16).Trim();
+            Assert.True(File.Exists(shot));
+            File.Delete(shot);
+        }
+
+        [Fact]
+        public void J22_ReplayRestoresRecordedPoses_WithinCapacity_AndTheGhostRetracesThePath() {
+            Start("Game");
+            Run("wait 0.5");
+            var replay = ServiceLocator.Get<ReplayManager>();
+            replay.Set("capacity", 30);
+            replay.Record();
+            Run("axis Walk 1", "wait 1", "axis Walk 0");
+            replay.Stop();
+            Assert.Equal(30, replay.Get<int>("framesCaptured"));
+            var end = hero.transform.position;
+            replay.Play();
+            Run("frames 1");
+            Assert.InRange(hero.transform.position.z, end.z - 5f, end.z - 3f);
+            replay.Erase();
+            var ghost = Find<FPSGhost>();
+            Run("axis Walk 1", "wait 1", "axis Walk 0", "wait 1.6");
+            var rest = ghost.transform.position;
+            Run("wait 0.6");
+            Assert.NotEqual(rest, ghost.transform.position);
+            Assert.InRange(ghost.transform.position.x, -1f, 1f);
+        }
+    }
+}
