@@ -86,21 +86,9 @@ namespace quicken.Example {
 
         public static MonsterConfig MonsterConfig => Once("monster", () => Config<MonsterConfig>("MonsterConfig"));
 
-        public static WeaponConfig Rifle => Once("rifle", () => {
-            var rifle = Config<WeaponConfig>("Rifle");
-            rifle.burstsPerMagazine = 6;
-            rifle.rateOfFire = 6f;
-            rifle.reloadDelay = 1.5f;
-            rifle.reloadMessage = "RELOADING";
-            return rifle;
-        });
+        public static WeaponConfig Rifle => Arena.Rifle;
 
-        public static WeaponLoadout Loadout => Once("loadout", () => {
-            var loadout = Config<WeaponLoadout>("Loadout");
-            loadout.weapons = new[] { Rifle };
-            loadout.defaultWeapon = 0;
-            return loadout;
-        });
+        public static WeaponLoadout Loadout => Arena.HeroLoadout;
 
         public static CritterConfig HeroConfig => Once("hero", () => {
             var hero = Config<CritterConfig>("Runner");

@@ -35,7 +35,7 @@ namespace quicken
             killzoneTimeout = new Timeout(() => killzoneDelay);
             // Starts completed so the first touch of a damaging killzone hurts right away, then
             // once per second while staying inside.
-            killzoneTimeout.Reset();
+            killzoneTimeout.Clear();
             stunTimeout = new Timeout(() => config.stunDuration);
         }
 

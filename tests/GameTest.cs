@@ -32,13 +32,17 @@ namespace quicken.Tests {
 
         protected string Log => log.ToString();
 
-        /// <summary>A new run of the program: the game's statics as a fresh start leaves them, then the first scene.</summary>
+        /// <summary>The game's static fields as the program starts: restored before each run.</summary>
+        static readonly (FieldInfo field, object value)[] statics = typeof(ServiceLocator).Assembly.GetTypes()
+            .Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly)
+            .Select(f => (f, f.GetValue(null))).ToArray();
+
+        /// <summary>A new run of the program: the game's statics as a fresh start leaves them (collections empty again), then the first scene.</summary>
         protected void Start(string scene = null) {
-            foreach (var type in typeof(ServiceLocator).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)) {
-                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
-                }
-                type.TypeInitializer?.Invoke(null, null);
+            foreach (var (field, value) in statics) {
+                field.SetValue(null, value is System.Collections.ICollection ? Activator.CreateInstance(value.GetType()) : value);
             }
             Host.Start(scene);
         }
