@@ -84,8 +84,26 @@ namespace quicken.Example {
             w.projectile = Grenade;
             w.blast = GrenadeBlast;
             w.audio = WeaponAudio("launcher");
+            w.muzzlespawn = MuzzlePuff;
             return w;
         });
+
+        /// <summary>A ring of smoke at the muzzle that grows, spins and fades, then is gone.</summary>
+        public static GameObject MuzzlePuff => Assets.Once("muzzle puff", () => EngineLoop.MakeAsset(() => {
+            var go = new GameObject("MuzzlePuff");
+            var body = Obj("Body", go.transform);
+            Obj("Ring", body.transform, typeof(MeshRenderer));
+            go.AddComponent<BlastVFX>().Set("body", body.transform).Set("startSize", 0.2f).Set("endSize", 1.5f);
+            return go;
+        }));
+
+        /// <summary>What is left of a crate: splinters that last a moment.</summary>
+        public static GameObject CrateDebris => Assets.Once("crate debris", () => EngineLoop.MakeAsset(() => {
+            var go = new GameObject("CrateDebris");
+            Obj("Splinters", go.transform, typeof(MeshRenderer));
+            go.AddComponent<Lifespan>().Set("lifespan", 1.5f);
+            return go;
+        }));
 
         /// <summary>Three huge rounds, then its holder is gibbed.</summary>
         public static WeaponConfig Martyr => Assets.Once("martyr", () => {
@@ -265,6 +283,7 @@ namespace quicken.Example {
             var crate = World.Box(name, new Vector3(x, 0.5f, z), Vector3.one).gameObject.AddComponent<DestructibleObjects>();
             crate.hpTotal = 10;
             crate.blastOnDeath = CrateBlast;
+            crate.corpse = CrateDebris;
         }
 
         static void Killzone(string name, float x, float z, int damagePerSecond, bool instaGib) {

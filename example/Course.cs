@@ -82,6 +82,7 @@ namespace quicken.Example {
             var goal = World.Box("Goalzone", position, new Vector3(8, 2, 1));
             goal.isTrigger = true;
             goal.gameObject.AddComponent<Goalzone>();
+            Obj("Flag", goal.transform, typeof(MeshRenderer)).AddComponent<CheapAnimator>().config = Assets.Once("flag animation", () => Assets.Config<CheapAnimatorConfig>("FlagAnimation"));
         }
 
         static AreaSensor Area(string name, Vector3 position, Vector3 size, bool repeat = false, float repeatDelay = 1, float sleepAfter = 5) {
@@ -110,7 +111,9 @@ namespace quicken.Example {
 
             var field = World.Box("GravField", new Vector3(-30, 0.5f, 40), new Vector3(3, 1, 3));
             field.isTrigger = true;
-            field.gameObject.AddComponent<GravField>().Set("collider", field).bounceAudio = Assets.Sound("gravfield", preventDuplicates: true);
+            var gravField = field.gameObject.AddComponent<GravField>().Set("collider", field);
+            gravField.bounceAudio = Assets.Sound("gravfield", preventDuplicates: true);
+            gravField.idleAudio = Assets.Sound("gravfield_idle", loop: true);
 
             World.Box("Trampouline", new Vector3(-30, 0.1f, 60), new Vector3(3, 0.2f, 3)).gameObject.AddComponent<Trampouline>().audio = Assets.Sound("trampouline");
 

@@ -94,5 +94,52 @@ namespace quicken.Tests {
             Assert.NotEqual(rest, ghost.transform.position);
             Assert.InRange(ghost.transform.position.x, -1f, 1f);
         }
+
+        [Fact]
+        public void J23_EffectsDriveWhatTheyHold_ThenEnd() {
+            Start("Map02");
+            Run("wait 0.5");
+            var grunt = EngineLoop.SceneObjects().First(g => g.name == "Grunt1").GetComponent<Critter>();
+            var skin = grunt.transform.Find("Skin");
+            var stun = ScriptableObject.CreateInstance<BlastConfig>();
+            stun.damage = 0;
+            stun.stunChance = 1f;
+            new BlastEvent(stun, grunt.fps.centerOfMass, Vector3.forward, true).Invoke();
+            Run("frames 5");
+            Assert.NotEqual(Quaternion.identity, skin.localRotation);
+            Run("wait 1");
+            Assert.Equal(Quaternion.identity, skin.localRotation);
+
+            var quad = hero.transform.Find("Quad");
+            Assert.Equal(1f, quad.localScale.x, 1);
+            Run("button Jump down", "wait 0.4", "button Jump up");
+            Assert.True(quad.localScale.x < 0.9f);
+            Assert.True(quad.position.y < 0.1f && hero.transform.position.y > 0.5f);
+
+            Run("button Weapon_3 down", "frames 1", "button Weapon_3 up", "wait 1", "button Shoot down", "frames 2", "button Shoot up");
+            var puff = GameObject.Find("MuzzlePuff(Clone)").transform.Find("Body");
+            var size = puff.localScale.x;
+            Run("frames 5");
+            Assert.True(puff.localScale.x > size);
+            Run("wait 0.6");
+            Assert.True(puff == null);
+
+            var crate = GameObject.Find("CrateC").GetComponent<DestructibleObjects>();
+            new BlastEvent(Arena.CrateBlast, crate.transform.position, Vector3.up, true).Invoke();
+            Run("frames 2");
+            Assert.NotNull(GameObject.Find("CrateDebris(Clone)"));
+            Run("wait 1.6");
+            Assert.Null(GameObject.Find("CrateDebris(Clone)"));
+        }
+
+        [Fact]
+        public void CheapAnimator_BobsTheGoalFlagAroundItsPlace() {
+            Start("Game");
+            Run("wait 0.5");
+            var flag = GameObject.Find("Flag").transform;
+            var positions = Enumerable.Range(0, 4).Select(_ => { Run("wait 0.5"); return flag.localPosition; }).ToArray();
+            Assert.Equal(4, positions.Distinct().Count());
+            Assert.All(positions, p => Assert.True(p.magnitude < 0.05f));
+        }
     }
 }
