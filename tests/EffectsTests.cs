@@ -104,6 +104,7 @@ namespace quicken.Tests {
             var stun = ScriptableObject.CreateInstance<BlastConfig>();
             stun.damage = 0;
             stun.stunChance = 1f;
+            grunt.config.stunResistance = 0f;
             new BlastEvent(stun, grunt.fps.centerOfMass, Vector3.forward, true).Invoke();
             Run("frames 5");
             Assert.NotEqual(Quaternion.identity, skin.localRotation);
@@ -140,6 +141,19 @@ namespace quicken.Tests {
             var positions = Enumerable.Range(0, 4).Select(_ => { Run("wait 0.5"); return flag.localPosition; }).ToArray();
             Assert.Equal(4, positions.Distinct().Count());
             Assert.All(positions, p => Assert.True(p.magnitude < 0.05f));
+        }
+
+        [Fact]
+        public void WeaponsAndBlasts_PlayAtTheShooterAndTheEpicenter_AndMarkersAtTheCamera() {
+            Start();
+            Run("click MapsButton", "wait 0.1", "click MapItem1", "wait 0.5", "button Shoot down", "frames 3", "button Shoot up");
+            var fire = Playing("rifle_fire").First();
+            Assert.Equal(hero.wpn.transform, fire.transform.parent);
+            var blast = Playing("blast").First();
+            Assert.Null(blast.transform.parent);
+            Assert.True(blast.transform.position.z > 5f);
+            Assert.All(Playing("hitmarker"), a => Assert.Equal(Camera.main.transform, a.transform.parent));
+            Assert.NotEmpty(Playing("hitmarker"));
         }
     }
 }

@@ -34,6 +34,7 @@ namespace UnityEngine {
             behaviours.Clear(); coroutines.Clear(); pendingDestroy.Clear(); timedDestroy.Clear(); exceptions.Clear();
             suspend = 0; runtimeInitDone = false; quitRequested = false; inFixedStep = false;
             Time.ResetClock();
+            Random.InitState(12345);
             SceneManager.ResetScenes();
             Input.ResetKeys();
             PlayerPrefs.Reload();
