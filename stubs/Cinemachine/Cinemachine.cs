@@ -22,7 +22,6 @@ namespace Cinemachine
     {
         public LensSettings m_Lens = LensSettings.Default;
         public Transform Follow { get; set; }
-        public Transform LookAt { get; set; }
 
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase => GetComponentInChildren<T>();
 

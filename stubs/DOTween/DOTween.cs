@@ -12,16 +12,6 @@ namespace DG.Tweening
             return TweenManager.Value(null, getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p);
         }
 
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-        {
-            return TweenManager.Value(null, getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p);
-        }
-
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-        {
-            return TweenManager.Value(null, getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p);
-        }
-
         public static Sequence Sequence() { return new Sequence(); }
 
         public static int Kill(object targetOrId, bool complete = false)
@@ -34,19 +24,6 @@ namespace DG.Tweening
                 t.DoKill(complete);
                 n++;
             }
-            return n;
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.tweens.ToArray())
-            {
-                if (!t.active || t.sequenced) continue;
-                t.DoKill(complete);
-                n++;
-            }
-            TweenManager.tweens.Clear();
             return n;
         }
     }

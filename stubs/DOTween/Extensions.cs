@@ -56,18 +56,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            if (t != null) t.target = target;
-            return t;
-        }
-
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
-        {
-            if (t != null) t.autoKill = autoKillOnCompletion;
-            return t;
-        }
-
         public static Sequence Append(this Sequence s, Tween t)
         {
             if (s != null && t != null) s.Place(t, s.Duration);
@@ -87,40 +75,6 @@ namespace DG.Tweening
         {
             if (t != null) t.DoKill(complete);
         }
-
-        public static void Complete(this Tween t)
-        {
-            if (t == null || !t.active || t.loops < 0) return;
-            t.Goto(t.FullDuration);
-        }
-
-        public static void Play(this Tween t)
-        {
-            if (t != null && t.active && !t.complete) t.playing = true;
-        }
-
-        public static void Pause(this Tween t)
-        {
-            if (t != null && t.active) t.playing = false;
-        }
-
-        public static void Rewind(this Tween t)
-        {
-            if (t == null || !t.active) return;
-            t.RewindInternal();
-            t.playing = false;
-        }
-
-        public static void Restart(this Tween t)
-        {
-            if (t == null || !t.active) return;
-            t.RewindInternal();
-            t.playing = true;
-        }
-
-        public static bool IsActive(this Tween t) { return t != null && t.active; }
-
-        public static bool IsPlaying(this Tween t) { return t != null && t.active && t.playing; }
     }
 
     public static class ShortcutExtensions

@@ -18,11 +18,6 @@ namespace Rewired
         public int actionId;
         public UpdateLoopType updateLoop;
         public InputActionEventType eventType;
-        public Player player => ReInput.players.GetPlayer(playerId);
-        public bool GetButton() => player.GetButton(actionId);
-        public bool GetButtonDown() => player.GetButtonDown(actionId);
-        public bool GetButtonUp() => player.GetButtonUp(actionId);
-        public float GetAxis() => player.GetAxis(actionId);
     }
 
     public static class ReInput
@@ -30,7 +25,6 @@ namespace Rewired
         public sealed class PlayerHelper
         {
             public Player GetSystemPlayer() => ReInput.SystemPlayer;
-            public Player GetPlayer(int playerId) => ReInput.SystemPlayer;
         }
 
         static readonly PlayerHelper helper = new PlayerHelper();
@@ -90,7 +84,6 @@ namespace Rewired
         public Player(int id, string name) { this.id = id; this.name = name; }
 
         public float GetAxis(int actionId) => axes.TryGetValue(actionId, out var v) ? v : 0f;
-        public float GetAxisRaw(int actionId) => GetAxis(actionId);
         public Vector2 GetAxis2D(int xActionId, int yActionId) => new Vector2(GetAxis(xActionId), GetAxis(yActionId));
         public bool GetButton(int actionId) => current.Contains(actionId);
         public bool GetButtonDown(int actionId) => current.Contains(actionId) && !previous.Contains(actionId);

@@ -138,7 +138,6 @@ namespace UnityEngine {
             methodCache[(type, name)] = m;
             return m;
         }
-        internal static bool HasMessage(object target, string name) => FindMethod(target.GetType(), name) != null;
 
         public static void SendMessage(object target, string name, params object[] args) {
             var m = FindMethod(target.GetType(), name);

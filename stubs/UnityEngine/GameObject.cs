@@ -26,11 +26,9 @@ namespace UnityEngine {
         }
 
         public Transform transform => transformField;
-        public GameObject gameObject => this;
         public Scene scene => transform.root.gameObject.sceneField;
         public bool activeSelf => active;
         public bool activeInHierarchy => !destroyed && active && (transform.parent is null ? !scene.isAsset : transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value) {
             if (active == value) return;
@@ -39,7 +37,6 @@ namespace UnityEngine {
             EngineLoop.ActivationChanged(this, was);
         }
 
-        public bool CompareTag(string other) => tag == other;
         internal void SetActiveRaw(bool value) => active = value;
 
         internal void Attach(Component c) {
@@ -81,9 +78,7 @@ namespace UnityEngine {
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
             var list = new List<T>();
@@ -105,7 +100,5 @@ namespace UnityEngine {
         }
 
         public static GameObject Find(string name) => EngineLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        public static GameObject FindWithTag(string tag) => EngineLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 }

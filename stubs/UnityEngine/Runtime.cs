@@ -11,12 +11,8 @@ namespace UnityEngine {
         public static float deltaTime => EngineLoop.inFixedStep ? fixedDeltaTime : frameDelta;
         public static float unscaledDeltaTime => unscaledFrameDelta;
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => frameTime;
-        public static float smoothDeltaTime => frameDelta;
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
@@ -33,8 +29,6 @@ namespace UnityEngine {
         }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer }
-
     public static class Application {
         /// <summary>The folder comes from the QUICKEN_DATA_DIR environment variable when it is set.</summary>
         public static string persistentDataPath {
@@ -45,11 +39,6 @@ namespace UnityEngine {
                 return dir;
             }
         }
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static string version => "0.1.0";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static int targetFrameRate { get; set; } = -1;
         public static void Quit() => EngineLoop.Quit();
         public static void OpenURL(string url) => Console.WriteLine($"[OpenURL] {url}");
     }
@@ -72,28 +61,17 @@ namespace UnityEngine {
 
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value);
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out var i) ? i : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
     public static class Debug {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void Log(object message, Object context) => Console.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
         public static void LogWarning(object message) => Console.WriteLine($"Warning: {message}");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.WriteLine($"Error: {message}");
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Console.WriteLine($"Exception: {exception}");
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
     }
 
     public enum KeyCode {
@@ -118,19 +96,11 @@ namespace UnityEngine {
         public static bool GetKey(KeyCode key) => now.Contains(key);
         public static bool GetKeyDown(KeyCode key) => now.Contains(key) && !before.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !now.Contains(key) && before.Contains(key);
-        public static bool anyKeyDown { get { foreach (var k in now) if (!before.Contains(k)) return true; return false; } }
-        public static Vector3 mousePosition => Vector3.zero;
     }
 
     public enum CursorLockMode { None, Locked, Confined }
     public static class Cursor {
         public static CursorLockMode lockState { get; set; }
-        public static bool visible { get; set; } = true;
-    }
-
-    public static class Screen {
-        public static int width => 1920;
-        public static int height => 1080;
     }
 
     public static class ScreenCapture {
@@ -142,7 +112,6 @@ namespace UnityEngine {
             File.WriteAllBytes(filename, png);
             Console.WriteLine($"[Screenshot] {filename}");
         }
-        public static void CaptureScreenshot(string filename, int superSize) => CaptureScreenshot(filename);
     }
 
     public static class Gizmos {
@@ -150,7 +119,6 @@ namespace UnityEngine {
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawRay(Ray r) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }

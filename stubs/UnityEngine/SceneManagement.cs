@@ -19,10 +19,8 @@ namespace UnityEngine.SceneManagement {
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.isLoaded;
-        public int rootCount => data?.roots.Count ?? 0;
         internal bool isAsset => data != null && data.isAsset;
         public bool IsValid() => data != null;
-        public GameObject[] GetRootGameObjects() => data == null ? new GameObject[0] : data.roots.Where(g => !g.destroyed).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;
         public override bool Equals(object o) => o is Scene s && s.data == data;
@@ -61,15 +59,7 @@ namespace UnityEngine.SceneManagement {
         }
 
         public static int sceneCount => scenes.Count;
-        public static int sceneCountInBuildSettings => buildScenes.Count;
         public static Scene GetActiveScene() => active;
-        public static bool SetActiveScene(Scene scene) {
-            if (!scene.isLoaded) return false;
-            var old = active;
-            active = scene;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
         public static Scene GetSceneAt(int index) => scenes[index];
         public static Scene GetSceneByBuildIndex(int buildIndex) => scenes.FirstOrDefault(s => s.buildIndex == buildIndex);
         public static Scene GetSceneByName(string name) => scenes.FirstOrDefault(s => s.name == name);
@@ -80,11 +70,9 @@ namespace UnityEngine.SceneManagement {
         }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(NameOf(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) {
             if (!buildScenes.Contains(sceneName)) throw new ArgumentException($"Scene '{sceneName}' is not in the build list");
             var op = new AsyncOperation();
@@ -140,9 +128,6 @@ namespace UnityEngine.SceneManagement {
 namespace UnityEngine {
     public class AsyncOperation : YieldInstruction {
         public bool isDone { get; private set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Finish() {
             isDone = true;

@@ -11,9 +11,6 @@ namespace UnityEngine
         public AudioClip(string name) { this.name = name; }
 
         public float length => m_Length;
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip(name) { m_Length = frequency > 0 ? (float)lengthSamples / frequency : 1f };
     }
 
     public class AudioSource : MonoBehaviour
@@ -25,7 +22,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public int priority { get; set; } = 128;
@@ -37,10 +33,6 @@ namespace UnityEngine
 
         public void Play() { playing = true; paused = false; time = 0f; }
         public void Stop() { playing = false; paused = false; time = 0f; }
-        public void Pause() { if (playing) paused = true; }
-        public void UnPause() { paused = false; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         void OnEnable() { if (playOnAwake && clip != null) Play(); }
         void OnDisable() { Stop(); }

@@ -79,13 +79,6 @@ namespace UnityEngine {
             return n;
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) {
-            if (!NormalizeDirection(ray.direction, ref maxDistance, out var d)) return new RaycastHit[0];
-            var list = new List<RaycastHit>();
-            CollectRayHits(ray.origin, d, maxDistance, layerMask, q, list, false);
-            return list.ToArray();
-        }
-
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) {
             hitInfo = default;
             if (!NormalizeDirection(direction, ref maxDistance, out var d)) return false;

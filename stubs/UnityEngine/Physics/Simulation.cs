@@ -69,10 +69,6 @@ namespace UnityEngine {
             if (ignore) { layerIgnore[layer1] |= 1u << layer2; layerIgnore[layer2] |= 1u << layer1; }
             else { layerIgnore[layer1] &= ~(1u << layer2); layerIgnore[layer2] &= ~(1u << layer1); }
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) {
-            if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31) return false;
-            return (layerIgnore[layer1] & (1u << layer2)) != 0;
-        }
         public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) {
             if (a == null || b == null) return;
             var k = PairKey(a, b);

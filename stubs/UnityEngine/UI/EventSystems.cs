@@ -20,17 +20,11 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() => used = true;
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public int pointerId { get; set; } = -1;
-        public Vector2 position { get; set; }
-        public InputButton button { get; set; }
     }
 
     public class EventSystem : MonoBehaviour
@@ -82,12 +76,6 @@ namespace UnityEngine.EventSystems
 
         public static void Submit(GameObject target)
             => Execute<ISubmitHandler>(target, new BaseEventData(EventSystem.current), (h, d) => h.OnSubmit(d));
-
-        public static void Select(GameObject target)
-            => Execute<ISelectHandler>(target, new BaseEventData(EventSystem.current), (h, d) => h.OnSelect(d));
-
-        public static void Deselect(GameObject target)
-            => Execute<IDeselectHandler>(target, new BaseEventData(EventSystem.current), (h, d) => h.OnDeselect(d));
 
         public static void Drag(GameObject target)
         {
