@@ -86,8 +86,6 @@ namespace quicken.Example {
 
         public static MonsterConfig MonsterConfig => Once("monster", () => Config<MonsterConfig>("MonsterConfig"));
 
-        public static WeaponConfig Rifle => Arena.Rifle;
-
         public static WeaponLoadout Loadout => Arena.HeroLoadout;
 
         public static CritterConfig HeroConfig => Once("hero", () => {
