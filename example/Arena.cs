@@ -206,15 +206,8 @@ namespace quicken.Example {
             return c;
         });
 
-        /// <summary>A critter prefab without a Collector (monsters would swallow their own gems).</summary>
-        static GameObject Body(string name, CritterConfig config) {
-            var go = World.CritterPrefab(name, config, Critter.Controller.NPC);
-            Object.DestroyImmediate(go.GetComponent<Collector>());
-            return go;
-        }
-
         public static GameObject GruntFab => Assets.Once("fab grunt", () => EngineLoop.MakeAsset(() => {
-            var go = Body("Grunt", Grunt);
+            var go = World.CritterPrefab("Grunt", Grunt, Critter.Controller.NPC);
             var tank = Obj("Backpack", go.transform, new Vector3(0, 1.4f, -0.5f));
             tank.layer = CollisionLayer.Monster;
             tank.AddComponent<SphereCollider>().radius = 0.2f;
@@ -229,7 +222,7 @@ namespace quicken.Example {
             return go;
         }));
 
-        public static GameObject BomberFab => Assets.Once("fab bomber", () => EngineLoop.MakeAsset(() => Body("Bomber", Bomber)));
+        public static GameObject BomberFab => Assets.Once("fab bomber", () => EngineLoop.MakeAsset(() => World.CritterPrefab("Bomber", Bomber, Critter.Controller.NPC)));
 
         public static GameObject ShockwaveFab => Assets.Once("fab shockwave", () => EngineLoop.MakeAsset(() => {
             var go = new GameObject("Shockwave") { layer = CollisionLayer.Effector };

@@ -84,7 +84,12 @@ namespace quicken.Example {
             return fps;
         });
 
-        public static MonsterConfig MonsterConfig => Once("monster", () => Config<MonsterConfig>("MonsterConfig"));
+        /// <summary>The runner's brain when a monster drives it: its rifle is hitscan, so the shot arrives at once.</summary>
+        public static MonsterConfig MonsterConfig => Once("monster", () => {
+            var monster = Config<MonsterConfig>("MonsterConfig");
+            monster.attackTravelSpeed = 1000f;
+            return monster;
+        });
 
         public static WeaponLoadout Loadout => Arena.HeroLoadout;
 

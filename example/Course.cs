@@ -183,7 +183,7 @@ namespace quicken.Example {
 
         // ---- assets ----
 
-        static BlastConfig Blast(string name, int damage, float radius, float force) => Assets.Once("blast " + name, () => {
+        static BlastConfig Blast(string name, int damage, float radius, float force) => Assets.Once("debug blast " + name, () => {
             var blast = Assets.Config<BlastConfig>(name);
             blast.damage = damage;
             blast.radius = radius;
@@ -192,7 +192,7 @@ namespace quicken.Example {
             return blast;
         });
 
-        static WeaponConfig Gun(string name, float rateOfFire, int magazine, float reload, BlastConfig blast) => Assets.Once("gun " + name, () => {
+        static WeaponConfig Gun(string name, float rateOfFire, int magazine, float reload, BlastConfig blast) => Assets.Once("debug gun " + name, () => {
             var gun = Assets.Config<WeaponConfig>(name);
             gun.rateOfFire = rateOfFire;
             gun.burstsPerMagazine = magazine;
@@ -202,7 +202,7 @@ namespace quicken.Example {
             return gun;
         });
 
-        static CritterConfig Config(string name, int hitPoints, WeaponConfig gun) => Assets.Once("critter " + name, () => {
+        static CritterConfig Config(string name, int hitPoints, WeaponConfig gun) => Assets.Once("debug critter " + name, () => {
             var config = Assets.Config<CritterConfig>(name);
             config.hitPoints = hitPoints;
             config.stunDuration = 1;
@@ -212,6 +212,7 @@ namespace quicken.Example {
             loadout.defaultWeapon = 0;
             config.loadout = loadout;
             config.monster = Assets.Config<MonsterConfig>(name + "Brain");
+            config.monster.attackTravelSpeed = 1000f; // both guns are hitscan: the shot arrives at once
             config.audio = Assets.CritterAudio;
             return config;
         });
@@ -220,11 +221,11 @@ namespace quicken.Example {
         public static WeaponConfig TurretGun => Gun("TurretGun", 4, 4, 1.5f, Blast("TurretBlast", 5, 0.5f, 0));
 
         /// <summary>A flying monster: the critter prefab with its FSM, shooting a blaster.</summary>
-        public static GameObject Grunt => Assets.Once("fab grunt", () => EngineLoop.MakeAsset(() =>
+        public static GameObject Grunt => Assets.Once("debug fab grunt", () => EngineLoop.MakeAsset(() =>
             World.CritterPrefab("Grunt", Config("Grunt", 30, Blaster), Critter.Controller.NPC)));
 
         /// <summary>A fixed gun on the ground that fires along its forward: no FSM, an AutoFireInputProvider.</summary>
-        public static GameObject Turret => Assets.Once("fab turret", () => EngineLoop.MakeAsset(() => {
+        public static GameObject Turret => Assets.Once("debug fab turret", () => EngineLoop.MakeAsset(() => {
             var config = Config("Turret", 50, TurretGun);
             var go = new GameObject("Turret") { layer = CollisionLayer.Monster };
             var critter = go.AddComponent<Critter>();
@@ -240,6 +241,7 @@ namespace quicken.Example {
             feet.material = config.movement.walkPhysics;
             go.AddComponent<Rigidbody>().isKinematic = true;
             var eyes = Obj("CameraTarget", go.transform, new Vector3(0, config.movement.eyeLevel, 0));
+            eyes.AddComponent<CameraFollowTarget>();
             go.AddComponent<FPSController>().Set("feet", feet).cameraTarget = eyes.transform;
             go.AddComponent<Mortal>();
             go.AddComponent<AutoFireInputProvider>();

@@ -57,7 +57,7 @@ namespace quicken.Example {
             return critter;
         }
 
-        /// <summary>A critter: body, feet, eyes, mortality, the monster brain and a weapon hand.</summary>
+        /// <summary>A critter: body, feet, eyes, mortality, the monster brain, a weapon hand and, for the hero, a collector.</summary>
         public static GameObject CritterPrefab(string name, CritterConfig config, Critter.Controller controller) {
             var go = new GameObject(name) { layer = controller == quicken.Critter.Controller.Human ? CollisionLayer.Hero : CollisionLayer.Monster };
             var critter = go.AddComponent<Critter>();
@@ -80,7 +80,8 @@ namespace quicken.Example {
             fps.cameraTarget = eyes.transform;
             go.AddComponent<Mortal>();
             go.AddComponent<MonsterFSM>();
-            go.AddComponent<Collector>();
+            // Only the hero's body collects: monsters would swallow their own gems.
+            if (controller == quicken.Critter.Controller.Human) go.AddComponent<Collector>();
             var skin = Obj("Skin", go.transform, typeof(CritterSkin));
             skin.AddComponent<StunAnimator>().Set("shakeTarget", skin.transform);
             go.AddComponent<DebugCheckpointClient>();

@@ -62,17 +62,16 @@ namespace quicken {
         }
 
         /// <summary>
-        /// Pushes the body when it is within the radius: away from the epicenter by force and
-        /// along direction by directionalForce, both scaled by the dropoff falloff. Returns false,
-        /// pushing nothing, outside the radius.
+        /// Pushes the body when its nearest point is within the radius: from the epicenter toward
+        /// its centre of mass by force and along direction by directionalForce, both scaled by the
+        /// dropoff falloff. Returns false, pushing nothing, outside the radius.
         /// </summary>
         public bool ApplyImpulse(Rigidbody body, Vector3 epicenter, Vector3 direction) {
             if (body == null || config == null || config.radius <= 0f) {
                 return false;
             }
 
-            var delta = body.position - epicenter;
-            var distance = delta.magnitude;
+            var distance = Vector3.Distance(body.ClosestPointOnBounds(epicenter), epicenter);
             if (distance > config.radius) {
                 return false;
             }
@@ -80,8 +79,8 @@ namespace quicken {
             // 1 at the epicenter down to 0 at the radius edge, the same falloff damage uses.
             float k = DOVirtual.EasedValue(1f, 0f, distance / config.radius, config.dropoff);
 
-            // A body exactly at the epicenter has no away direction and gets only the directional push.
-            var impulse = delta.normalized * config.force + direction.normalized * config.directionalForce;
+            // A centre of mass exactly at the epicenter has no away direction and gets only the directional push.
+            var impulse = (body.worldCenterOfMass - epicenter).normalized * config.force + direction.normalized * config.directionalForce;
             body.AddForce(impulse * k, ForceMode.VelocityChange);
             return true;
         }

@@ -121,8 +121,10 @@ namespace quicken.Tests {
             Assert.Equal(100, hero.mort.hp);
             Assert.NotNull(GameObject.Find("Shockwave(Clone)"));
             Run("wait 1.5");
-            // The ring blasts him once for each of his two colliders (body and feet) it reaches.
-            Assert.Equal(80, hero.mort.hp);
+            // The ring blasts him as each of his two colliders (body and feet) enters it, pushing
+            // him out ahead of it, and once more as it catches him up.
+            Assert.Equal(70, hero.mort.hp);
+            Assert.True(hero.transform.position.z < 1f);
 
             // A grenade finishes the neighbour: its corpse takes it in and gives it back healed.
             Run("button Weapon_3 down", "frames 1", "button Weapon_3 up");
@@ -241,8 +243,12 @@ namespace quicken.Tests {
             Run("axis Walk 1", "wait 1", "axis Walk 0", "wait 0.5");
             Assert.Equal(40, Hp("Target"));
             Place(new Vector3(-10, 0.05f, -34));
-            Run("axis Walk 1", "button Sprint down", "wait 1.4", "axis Walk 0", "button Sprint up");
+            Run("axis Walk 1", "button Sprint down");
+            for (int i = 0; i < 120 && Hp("Target") == 40; i++) Run("frames 1");
+            Run("axis Walk 0", "button Sprint up");
+            // Rammed once, and shoved ahead along his run.
             Assert.Equal(25, Hp("Target"));
+            Assert.True(Critter("Target").fps.velocity.z > 10f);
         }
 
         [Fact]
@@ -267,12 +273,11 @@ namespace quicken.Tests {
             Run("button Shoot down", "frames 1", "button Shoot up", "wait 0.5");
             Assert.False(grunt.gameObject.activeSelf);
 
-            // In the air, a grenade set off under him throws him up, at a cost.
+            // Fired at the floor at his feet and set off, it throws him up, at a cost.
             Place(new Vector3(-40, 0.05f, -40), 0, 70);
-            fps.Teleport(new Vector3(-40, 1.5f, -40));
             Run("button Shoot down", "frames 10", "button Alt down", "frames 1", "button Alt up", "button Shoot up");
             Assert.True(fps.velocity.y > 8f);
-            Assert.Equal(75, hero.mort.hp);
+            Assert.Equal(70, hero.mort.hp);
         }
 
         [Fact]

@@ -117,6 +117,15 @@ namespace quicken.Tests {
             Assert.Equal((SID.Chase, true), (State(grunt), grunt.fsm.data.heroInSight));
             Run("frames 10");
             Assert.True(fps.centerOfMass == grunt.fsm.data.alertPosition); // a hero standing still is where it is seen
+            Run("axis Strafe 1", "frames 20");
+            Assert.True(Vector3.Distance(fps.centerOfMass, grunt.fsm.data.lastSightedPosition) < 0.5f); // its blaster's shot arrives at once
+
+            // Rifle rounds finish it: it does not swallow the gems they knock out of it.
+            for (int i = 0; i < 6; i++) {
+                new BlastEvent(Arena.RifleBlast, grunt.fps.centerOfMass, Vector3.up, true).Invoke();
+                Run("frames 20");
+            }
+            Assert.False(grunt);
         }
 
         [Fact]
@@ -165,6 +174,9 @@ namespace quicken.Tests {
             Assert.Equal(6, shots.Count);
             Assert.All(shots, s => Assert.True(!s.reloading && s.direction == Vector3.left));
             Assert.Equal(92 / 60f, shots[2].time - shots[1].time, 3); // two rounds left, then the 1.5 s reload
+            ServiceLocator.Get<CritterManager>().SetPlayableCharacter(turret);
+            Run("frames 2");
+            Assert.Equal(turret.fps.cameraTarget.position, Camera.main.transform.position);
         }
 
         // ---- J14 gadgets ----

@@ -41,11 +41,22 @@ namespace quicken.Tests {
             AppNavigator.Toggle(SceneID.Defeat);
             Run("wait 0.1", "button Jump down", "frames 2", "button Jump up", "wait 0.1");
             Assert.Equal(new[] { "Game", "Map01" }, LoadedScenes());
+            AssertTheRunGoesOn();
             Run("click PauseButton", "wait 0.1", "click RestartButton", "wait 0.1");
             Assert.Equal(new[] { "Game", "Map01" }, LoadedScenes());
+            AssertTheRunGoesOn();
             Run("click PauseButton", "wait 0.1", "click MenuButton", "wait 0.1", "click QuitButton", "frames 1");
             Assert.True(EngineLoop.quitRequested);
             Assert.Contains("Application.Quit()", Log);
+        }
+
+        /// <summary>A restarted run is not left paused: its stopwatch runs and its hero walks.</summary>
+        static void AssertTheRunGoesOn() {
+            var hero = ServiceLocator.Get<CritterManager>().hero.transform;
+            var z = hero.position.z;
+            Run("axis Walk 1", "wait 0.5", "axis Walk 0");
+            Assert.NotEqual("00:00.00", Host.Find("StopwatchOverlay/Label").GetComponent<TMPro.TMP_Text>().text);
+            Assert.True(hero.position.z > z + 2f);
         }
 
         [Fact]
@@ -89,14 +100,19 @@ namespace quicken.Tests {
             Run("wait 0.1");
             Assert.Equal(new[] { "Game", "DebugMap" }, LoadedScenes());
             Assert.Null(GameObject.Find("LoadGameFromMapScene"));
+            // Tower Climb after the Debug Room has its own grunts, back tanks and all.
+            Run("click PauseButton", "wait 0.1", "click MenuButton", "wait 0.1", "click MapsButton", "wait 0.1", "click MapItem1", "wait 0.1");
+            Assert.Equal(40, Host.Find("Grunt1").GetComponent<Critter>().mort.hp);
+            Assert.NotNull(Host.Find("Grunt1/Backpack"));
         }
 
         [Fact]
         public void J5_Settings_AreKeptAcrossRuns_AndReachTheMixer() {
             Start();
-            Run("click OptionsButton", "wait 0.1", "slider FOV 0.8", "slider LookSpeed 0.3", "slider MasterVolume 0.5", "slider MusicVolume 0.1", "toggle InvertY on");
+            Run("click OptionsButton", "wait 0.1", "slider FOV 0.8", "slider LookSpeed 0.3", "slider MasterVolume 0.5", "toggle InvertY on");
             Assert.Equal("108", Host.Find("FOV/Value").GetComponent<TMPro.TMP_Text>().text);
-            Run("click CloseButton", "wait 0.1", "quit");
+            // Saved when the screen closes, and when the game quits with it open.
+            Run("click CloseButton", "wait 0.1", "click OptionsButton", "wait 0.1", "slider MusicVolume 0.1", "quit");
             Start();
             Run("frames 2");
             var settings = ServiceLocator.Get<UserSettings>();
@@ -141,6 +157,12 @@ namespace quicken.Tests {
             Assert.False(save.HasSaveFile());
             Run("quit");
             Assert.False(save.HasSaveFile());
+
+            // A file that is not JSON gives new save data, saved again on navigation.
+            File.WriteAllText(save.path, "not json{");
+            Start();
+            Run("click MapsButton", "wait 0.1");
+            Assert.Contains("p0.1.0.13", File.ReadAllText(save.path));
         }
 
         [Fact]

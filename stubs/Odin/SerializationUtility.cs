@@ -36,8 +36,12 @@ namespace Sirenix.Serialization
         public static byte[] SerializeValue<T>(T value, DataFormat format, SerializationContext context = null)
             => JsonSerializer.SerializeToUtf8Bytes(value, Options(context?.StringReferenceResolver));
 
+        // As Odin: data that can't be read is logged as an error and gives the default value.
         public static T DeserializeValue<T>(byte[] bytes, DataFormat format, DeserializationContext context = null)
-            => JsonSerializer.Deserialize<T>(bytes, Options(context?.StringReferenceResolver));
+        {
+            try { return JsonSerializer.Deserialize<T>(bytes, Options(context?.StringReferenceResolver)); }
+            catch (JsonException e) { Debug.LogError(e.Message); return default; }
+        }
 
         static JsonSerializerOptions Options(IExternalStringReferenceResolver resolver)
         {

@@ -161,10 +161,19 @@ namespace UnityEngine {
             foreach (var mb in behaviours.ToArray()) if (mb.awoken && !mb.destroyed && mb.gameObject.activeInHierarchy) SendMessage(mb, name, args);
         }
 
+        /// <summary>After OnApplicationQuit every object is disabled, then destroyed, as Unity does at quit.</summary>
         internal static void Quit() {
             if (quitRequested) return;
             Broadcast("OnApplicationQuit");
             quitRequested = true;
+            var roots = SceneManager.loadedScenes.SelectMany(s => s.data.roots).ToArray();
+            Disable(roots);
+            foreach (var go in roots) DestroyNow(go);
+        }
+
+        /// <summary>Sends OnDisable to the active behaviours of these trees, leaving them active.</summary>
+        internal static void Disable(IEnumerable<GameObject> roots) {
+            foreach (var go in roots.ToArray()) if (go.activeInHierarchy && !Suspended(go)) Deactivate(go);
         }
 
         // ---- coroutines ----

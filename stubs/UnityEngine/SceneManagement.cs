@@ -96,7 +96,7 @@ namespace UnityEngine.SceneManagement {
         }
 
         static void Load(string sceneName, LoadSceneMode mode) {
-            if (mode == LoadSceneMode.Single) foreach (var s in scenes.ToArray()) Unload(s);
+            if (mode == LoadSceneMode.Single) Unload(scenes.ToArray());
             var scene = new Scene(new SceneData { name = sceneName, buildIndex = buildScenes.IndexOf(sceneName) });
             scenes.Add(scene);
             var old = active;
@@ -114,13 +114,17 @@ namespace UnityEngine.SceneManagement {
             sceneLoaded?.Invoke(scene, mode);
         }
 
-        static void Unload(Scene scene) {
-            if (!scenes.Contains(scene)) return;
-            foreach (var root in scene.data.roots.ToArray()) EngineLoop.DestroyNow(root);
-            scenes.Remove(scene);
-            scene.data.isLoaded = false;
-            if (active == scene) active = scenes.FirstOrDefault();
-            sceneUnloaded?.Invoke(scene);
+        /// <summary>As Unity: every behaviour of the unloading scenes hears OnDisable before any hears OnDestroy.</summary>
+        static void Unload(params Scene[] gone) {
+            gone = gone.Where(scenes.Contains).ToArray();
+            EngineLoop.Disable(gone.SelectMany(s => s.data.roots));
+            foreach (var scene in gone) {
+                foreach (var root in scene.data.roots.ToArray()) EngineLoop.DestroyNow(root);
+                scenes.Remove(scene);
+                scene.data.isLoaded = false;
+                if (active == scene) active = scenes.FirstOrDefault();
+                sceneUnloaded?.Invoke(scene);
+            }
         }
     }
 }
