@@ -133,7 +133,7 @@ namespace quicken.Example {
 
         /// <summary>A tractor beam switched on by a plate under it, and a door that opens while both its plates are pressed.</summary>
         static void Doors() {
-            // Off until its plate is pressed: its pull does not end at maxDistance.
+            // Off until its plate is pressed.
             var beam = Obj("TractorBeam", null, new Vector3(-60, 4, 0));
             beam.AddComponent<TractorBeam>().Set("beamVFX", Beam("Beam", beam.transform)).Set("acceleration", 80f);
             beam.SetActive(false);

@@ -25,7 +25,6 @@ namespace quicken {
         Weapon_5 = 15,
         Weapon_6 = 17,
         Weapon_7 = 18,
-        Weapon_8 = 19,
         /// <summary>
         /// Missing from RewiredConsts; takes the next id after the highest one there.
         /// </summary>

@@ -47,7 +47,7 @@ namespace quicken{
 
     /// <summary>
     /// Static, so it is shared by every manager instance. Once a transform is recorded for a Sound,
-    /// later plays of that Sound on that transform are skipped until the manager is destroyed.
+    /// later plays of that Sound on that transform are skipped until its source is told to cease.
     /// </summary>
     static Dictionary<Sound, HashSet<Transform>> soundContainers;
     /// <summary>
@@ -401,7 +401,14 @@ namespace quicken{
       source.transform.localPosition = Vector3.zero;
       Play(mixer, sfx, source);
       
-      DespawnWhen(source, ceaseCondition);
+      // Once told to cease, the source no longer holds its transform against duplicates.
+      DespawnWhen(source, () => {
+        if(!ceaseCondition())
+          return false;
+        if(soundContainers.TryGetValue(sfx, out var parents))
+          parents.Remove(parent);
+        return true;
+      });
     }
 
     /// <summary>

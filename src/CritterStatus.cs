@@ -20,6 +20,13 @@ namespace quicken {
 
 		private void Awake() {
 			owner = GetComponentInParent<Critter>();
+			// Kept from Awake to OnDestroy: the bar hides itself while its owner is the hero and
+			// must still hear when it stops being the hero.
+			Critter.onControllerChanged += OnControllerChanged;
+		}
+
+		private void OnDestroy() {
+			Critter.onControllerChanged -= OnControllerChanged;
 		}
 
 		private void Start() {
@@ -28,12 +35,10 @@ namespace quicken {
 		}
 
 		private void OnEnable() {
-			Critter.onControllerChanged += OnControllerChanged;
 			Mortal.onChange += OnHealthChanged;
 		}
 
 		private void OnDisable() {
-			Critter.onControllerChanged -= OnControllerChanged;
 			Mortal.onChange -= OnHealthChanged;
 		}
 

@@ -10,7 +10,7 @@ namespace quicken
 		/// <summary>
 		/// Static, so one checkpoint is shared by every instance.
 		/// </summary>
-		private static TransformState state;
+		private static TransformState? state;
 
 		private void OnEnable()
 		{
@@ -33,9 +33,9 @@ namespace quicken
 
 		private void OnCheckpointRecall()
 		{
-			// Recall before any capture finds no state stored yet.
+			// Recall before any capture finds no state stored yet and leaves the hero where he is.
 			if (gameObject.layer == 7)
-				state.Apply(transform, false);
+				state?.Apply(transform, false);
 		}
 	}
 }

@@ -632,11 +632,11 @@ namespace quicken
 
         void Walljump()
         {
+            // Counted before Jump, as the air jump is, so onJump listeners see it used; Jump also
+            // marks jump as held so the same press cannot chain another wall jump.
+            _walljumpsUsed++;
             rigidbody.AddForce(_wallrunNormal * config.wallJumpImpulse, ForceMode.VelocityChange);
             Jump(config.wallJumpHeight, JumpType.WallJump);
-            // This is counted after Jump, which also marks jump as held so the same press cannot
-            // chain another wall jump.
-            _walljumpsUsed++;
         }
 
         void CameraRotation()

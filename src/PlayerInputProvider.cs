@@ -69,14 +69,13 @@ namespace quicken
             state.alt = input.GetButton((int)ActionID.Alt);
             state.weapon_next = input.GetButton((int)ActionID.Weapon_Next);
             state.weapon_prev = input.GetButton((int)ActionID.Weapon_Previous);
-            state.weapon_0 = input.GetButton((int)ActionID.Weapon_1);
-            state.weapon_1 = input.GetButton((int)ActionID.Weapon_2);
-            state.weapon_2 = input.GetButton((int)ActionID.Weapon_3);
-            state.weapon_3 = input.GetButton((int)ActionID.Weapon_4);
-            state.weapon_4 = input.GetButton((int)ActionID.Weapon_5);
-            state.weapon_5 = input.GetButton((int)ActionID.Weapon_6);
-            state.weapon_6 = input.GetButton((int)ActionID.Weapon_7);
-            state.weapon_7 = input.GetButton((int)ActionID.Weapon_8);
+            state.weapon_1 = input.GetButton((int)ActionID.Weapon_1);
+            state.weapon_2 = input.GetButton((int)ActionID.Weapon_2);
+            state.weapon_3 = input.GetButton((int)ActionID.Weapon_3);
+            state.weapon_4 = input.GetButton((int)ActionID.Weapon_4);
+            state.weapon_5 = input.GetButton((int)ActionID.Weapon_5);
+            state.weapon_6 = input.GetButton((int)ActionID.Weapon_6);
+            state.weapon_7 = input.GetButton((int)ActionID.Weapon_7);
         }
         void OnApplicationFocus(bool hasFocus)
         {

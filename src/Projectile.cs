@@ -84,8 +84,8 @@ namespace quicken
 			// detonation
 			if (lifespan.isCompleted)
 			{
-				// Detonate and Despawn only queue destruction, so later checks in this Update can
-				// still run and detonate again in the same frame.
+				// Detonate and Despawn only queue destruction, so later checks in this Update still
+				// run, but a spent projectile does not go off again.
 				if (projectileConfig.detonateOnLifespan) Detonate(); else Despawn();
 			}
 			if (Vector3.Distance(origin, transform.position) > projectileConfig.maxDistanceFromOrigin)
@@ -307,6 +307,7 @@ namespace quicken
 
 		void Detonate()
 		{
+			if (spent) return;
 			new BlastEvent(
 				blastConfig,
 				transform.position,
@@ -319,6 +320,7 @@ namespace quicken
 
 		void Despawn()
 		{
+			spent = true;
 			Destroy(gameObject);
 		}
 
@@ -420,6 +422,7 @@ namespace quicken
 
 		private Timeout bounceTimeout = null;
 		private int bounces = 0;
+		private bool spent = false;
 
 		private Ray hitray = default;
 		private RaycastHit hitinfo = default;

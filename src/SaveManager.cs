@@ -114,6 +114,7 @@ namespace quicken
 
         public void OpenSaveFolder()
         {
+            Application.OpenURL("file://" + Path.GetDirectoryName(path));
         }
 
         public bool IsLoadedStateValid()

@@ -47,9 +47,8 @@ namespace quicken
 			var direction = transform.position - target.position;
             var normal = direction.normalized;
 			var distance = direction.magnitude;
-			// Past maxDistance the factor rises again because the term is squared, so the pull
-			// isn't cut off there.
-			var factor = Mathf.Pow(1f - distance / maxDistance, 2);
+			// The term is clamped at 0 before squaring, so the pull is cut off past maxDistance.
+			var factor = Mathf.Pow(Mathf.Max(0f, 1f - distance / maxDistance), 2);
 			var ratio = DOVirtual.EasedValue(0f, 1f, factor, ease);
 			var force = normal * acceleration * ratio;
 			

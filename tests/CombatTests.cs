@@ -23,7 +23,6 @@ namespace quicken.Tests {
             Start("Map02");
             Run("wait 0.5");
             BlastEvent.onInvoke += b => blasts.Add(b.config.name);
-            // Rewired's "Weapon 1" (ActionID.Weapon_2) selects the first slot, Weapon_3 the second.
             if (weaponKey != null) Run($"button {weaponKey} down", "frames 1", $"button {weaponKey} up");
         }
 
@@ -46,7 +45,7 @@ namespace quicken.Tests {
             Run("wait 0.5");
             Assert.Equal(new[] { 30, 30, 30, 40 }, Hps("Grunt1", "Grunt2", "Grunt3", "Hidden"));
             Assert.Equal(4, state.ammoLeft);
-            Run("button Weapon_3 down", "frames 1", "button Weapon_3 up");
+            Run("button Weapon_2 down", "frames 1", "button Weapon_2 up");
             Assert.Same(Arena.Launcher, wpn.weapon);
             Run("button Weapon_Next down", "frames 1");
             Assert.Same(Arena.Martyr, wpn.weapon);
@@ -59,6 +58,9 @@ namespace quicken.Tests {
             Run("frames 12", "button Weapon_Previous up");
             Assert.Same(Arena.Martyr, wpn.weapon);
             Assert.Equal(4, wpn.memory.GetState(Arena.Rifle).ammoLeft);
+            Run("button Weapon_1 down", "frames 1");
+            Assert.Same(Arena.Rifle, wpn.weapon);
+            Assert.Equal(Color.white, Host.Find("InputOverlay/Weapon1").GetComponent<UnityEngine.UI.Image>().color);
         }
 
         [Fact]
@@ -99,7 +101,7 @@ namespace quicken.Tests {
 
         [Fact]
         public void Launcher_OneGrenadePerPull_RegensRounds_AndReloadsFasterOnTheGroundAndAtSpeed() {
-            StartArena("Weapon_3");
+            StartArena("Weapon_2");
             Place(new Vector3(-40, 0.05f, -40), 0, -45);
             Run("button Shoot down", "wait 1"); // held: still one grenade
             Assert.Equal(3, state.ammoLeft);
@@ -127,7 +129,7 @@ namespace quicken.Tests {
             Assert.True(hero.transform.position.z < 1f);
 
             // A grenade finishes the neighbour: its corpse takes it in and gives it back healed.
-            Run("button Weapon_3 down", "frames 1", "button Weapon_3 up");
+            Run("button Weapon_2 down", "frames 1", "button Weapon_2 up");
             Place(new Vector3(17.5f, 0.05f, 5));
             var neighbour = Critter("Neighbour");
             Run("button Shoot down", "wait 0.5", "button Shoot up");
@@ -180,7 +182,7 @@ namespace quicken.Tests {
             Assert.Single(Object.FindObjectsOfType<Shockwave>());
 
             // The martyr's burst of three, then its holder is gibbed.
-            Run("button Weapon_4 down", "frames 1", "button Weapon_4 up");
+            Run("button Weapon_3 down", "frames 1", "button Weapon_3 up");
             Assert.Same(Arena.Martyr, wpn.weapon);
             var holder = hero;
             int shots = 0;
@@ -253,7 +255,7 @@ namespace quicken.Tests {
 
         [Fact]
         public void J10_GrenadeBouncesUpThenGoesOff_HomesOnAMonster_AndOnAltBlastJumpsTheHero() {
-            StartArena("Weapon_3");
+            StartArena("Weapon_2");
             // Fired at the floor: the first bounce pops a spark and hops up at 4, the second sets it off.
             Place(new Vector3(-40, 0.05f, -40), 0, 30);
             Run("button Shoot down", "frames 1", "button Shoot up");
@@ -273,16 +275,19 @@ namespace quicken.Tests {
             Run("button Shoot down", "frames 1", "button Shoot up", "wait 0.5");
             Assert.False(grunt.gameObject.activeSelf);
 
-            // Fired at the floor at his feet and set off, it throws him up, at a cost.
-            Place(new Vector3(-40, 0.05f, -40), 0, 70);
+            // Fired at the floor at his feet, it hops up into him and goes off once (on alt it
+            // is already gone), throwing him up, at a cost.
+            Place(new Vector3(-40, 0.05f, -40), 0, 60);
+            blasts.Clear();
             Run("button Shoot down", "frames 10", "button Alt down", "frames 1", "button Alt up", "button Shoot up");
             Assert.True(fps.velocity.y > 8f);
-            Assert.Equal(70, hero.mort.hp);
+            Assert.Equal(new[] { "SparkBlast", "GrenadeBlast" }, blasts);
+            Assert.Equal(71, hero.mort.hp);
         }
 
         [Fact]
         public void Grenade_CountPerConfigDropsTheOldest_EachDetonationRule_AndABlastMakesItWild() {
-            StartArena("Weapon_3");
+            StartArena("Weapon_2");
             Place(new Vector3(-40, 0.05f, -40), 0, -45);
             // Three at most per config: the fourth launch drops the oldest, silently (no detonateOnExcess).
             var first = new List<Projectile>();

@@ -38,7 +38,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void UISounds_HoverPressAndDrag_AndDuplicatesOnATransformArePrevented() {
+        public void UISounds_HoverPressAndDrag_AndALoopGuardedOnATransformIsHeardAgainOnceItCeased() {
             Start();
             Run("hover MapsButton", "drag MapsButton", "frames 1");
             Assert.Single(Playing("ui_hover"));
@@ -46,7 +46,7 @@ namespace quicken.Tests {
             Run("axis Walk 1");
             StartMapFromMenuKeepingSession();
             Run("axis Walk 1", "wait 0.3", "axis Walk 0", "wait 1", "axis Walk 1", "wait 0.3");
-            Assert.DoesNotContain(Playing("critter_walkLoop"), a => a.transform.parent == hero.transform);
+            Assert.Single(Playing("critter_walkLoop"), a => a.transform.parent == hero.transform);
         }
 
         void StartMapFromMenuKeepingSession() {
@@ -58,6 +58,8 @@ namespace quicken.Tests {
             Start("Game");
             Run("wait 0.5");
             var start = hero.transform.position;
+            Run("key H down", "frames 1", "key H up", "frames 1"); // nothing stored yet: he stays as he is
+            Assert.True((start - hero.transform.position).magnitude < 0.01f && hero.transform.localScale == Vector3.one);
             Run("key LeftShift down", "key H down", "frames 1", "key H up", "key LeftShift up");
             Run("axis Walk 1", "wait 1", "axis Walk 0", "wait 0.3");
             Assert.True(hero.transform.position.z > start.z + 5);
@@ -118,7 +120,7 @@ namespace quicken.Tests {
             Assert.True(quad.localScale.x < 0.9f);
             Assert.True(quad.position.y < 0.1f && hero.transform.position.y > 0.5f);
 
-            Run("button Weapon_3 down", "frames 1", "button Weapon_3 up", "wait 1", "button Shoot down", "frames 2", "button Shoot up");
+            Run("button Weapon_2 down", "frames 1", "button Weapon_2 up", "wait 1", "button Shoot down", "frames 2", "button Shoot up");
             var puff = GameObject.Find("MuzzlePuff(Clone)").transform.Find("Body");
             var size = puff.localScale.x;
             Run("frames 5");

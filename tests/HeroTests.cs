@@ -82,6 +82,7 @@ namespace quicken.Tests {
             Assert.Equal(1, fps.walljumpsRemaining);
             Run("button Jump up", "frames 1", "button Jump down", "frames 2", "button Jump up");
             Assert.Equal(0, fps.walljumpsRemaining);
+            Assert.NotEqual(Color.white, Host.Find("WallJumpCounter/Dot0").GetComponent<UnityEngine.UI.Image>().color);
             Assert.True(fps.velocity.x < -5f);
         }
 
@@ -140,6 +141,10 @@ namespace quicken.Tests {
             Assert.Equal(CollisionLayer.Hero, hero.transform.Find("Skin").gameObject.layer);
             Assert.Equal((Critter.Controller.NPC, CollisionLayer.Monster), (first.controller, first.gameObject.layer));
             Assert.Equal(CollisionLayer.Monster, first.transform.Find("Skin").gameObject.layer);
+            Assert.False(hero.transform.Find("CritterStatus").gameObject.activeSelf);
+            Run("key Tab down", "frames 1", "key Tab up", "frames 1");
+            Assert.Equal("Hero", hero.name);
+            Assert.True(Host.Find("Buddy/CritterStatus").activeSelf); // its floating bar is back
         }
 
         [Fact]

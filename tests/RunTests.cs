@@ -224,9 +224,10 @@ namespace quicken.Tests {
             Assert.True(Host.Find("TractorBeam/Beam").GetComponent<LineRenderer>().enabled);
 
             var slab = GameObject.Find("Slab").transform;
-            Place(new Vector3(-60, 0.05f, 24)); // on both plates
+            Place(new Vector3(-60, 0.05f, 24)); // on both plates, out of the beam's reach
             Run("wait 1.2");
             Assert.Equal(new Vector3(-60, 6, 30), slab.position);
+            Assert.Equal(24f, fps.position.z, 2);
         }
 
         [Fact]

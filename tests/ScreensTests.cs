@@ -146,6 +146,8 @@ namespace quicken.Tests {
             Run("click MapsButton", "wait 0.1");
             Assert.True(save.HasSaveFile());
             var seed = save.data.seed;
+            save.OpenSaveFolder();
+            Assert.Contains("[OpenURL] file://" + Path.GetDirectoryName(save.path), Log);
             Run("quit");
             Start();
             save = Find<SaveManager>();
