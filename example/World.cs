@@ -39,14 +39,14 @@ namespace quicken.Example {
             return box;
         }
 
-        /// <summary>Ground, a wall to run along, a wall to climb, a slope too steep to walk, the hero and a second critter.</summary>
+        /// <summary>Ground, a wall to run along, a wall to climb, a slope too steep to walk, the hero and a second critter far off in a corner.</summary>
         public static void MapGeometry() {
             Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200));
             Box("RunWall", new Vector3(2, 4, 30), new Vector3(1, 8, 50));
             Box("ClimbWall", new Vector3(-10, 1.5f, 20.5f), new Vector3(6, 3, 1));
             Box("SteepSlope", new Vector3(-20, 0, 10), new Vector3(8, 1, 12), new Vector3(-64, 0, 0));
             Spawn(Assets.Runner, "Hero", new Vector3(0, 0.05f, 0), quicken.Critter.Controller.Human);
-            Spawn(Assets.Runner, "Buddy", new Vector3(-5, 0.05f, 0), quicken.Critter.Controller.NPC);
+            Spawn(Assets.Runner, "Buddy", new Vector3(-80, 0.05f, -80), quicken.Critter.Controller.NPC); // out of sight and hearing of the course and the open floor
         }
 
         public static quicken.Critter Spawn(GameObject fab, string name, Vector3 position, quicken.Critter.Controller controller) {

@@ -89,7 +89,6 @@ namespace quicken.Tests {
             Run("frames 1");
             Assert.InRange(hero.transform.position.z, end.z - 5f, end.z - 3f);
             replay.Erase();
-            GameObject.Find("Buddy").SetActive(false); // its shots would push him on
             var ghost = Find<FPSGhost>();
             Run("axis Walk 1", "wait 1", "axis Walk 0", "wait 1.6");
             var rest = ghost.transform.position;
