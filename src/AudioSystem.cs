@@ -47,7 +47,8 @@ namespace quicken{
 
     /// <summary>
     /// Static, so it is shared by every manager instance. Once a transform is recorded for a Sound,
-    /// later plays of that Sound on that transform are skipped until its source is told to cease.
+    /// later plays of that Sound on that transform are skipped until its source finishes or is told
+    /// to cease.
     /// </summary>
     static Dictionary<Sound, HashSet<Transform>> soundContainers;
     /// <summary>
@@ -387,6 +388,8 @@ namespace quicken{
 
       // Only non-looping sources get a timed destroy.
       DespawnLater(source);
+      // Once finished, the source no longer holds its transform against duplicates.
+      ReleaseWhen(sfx, parent, () => !source || !source.isPlaying);
     }
 
     void Play(AudioMixerGroup mixer, Sound sfx, Transform parent, CeaseCondition ceaseCondition){
@@ -401,14 +404,9 @@ namespace quicken{
       source.transform.localPosition = Vector3.zero;
       Play(mixer, sfx, source);
       
+      DespawnWhen(source, ceaseCondition);
       // Once told to cease, the source no longer holds its transform against duplicates.
-      DespawnWhen(source, () => {
-        if(!ceaseCondition())
-          return false;
-        if(soundContainers.TryGetValue(sfx, out var parents))
-          parents.Remove(parent);
-        return true;
-      });
+      ReleaseWhen(sfx, parent, ceaseCondition);
     }
 
     /// <summary>
@@ -452,9 +450,20 @@ namespace quicken{
       instance.DOFade(0, constants.loopFadeDuration).OnComplete(() => Destroy(instance.gameObject));
     }
 
+    void ReleaseWhen(Sound sfx, Transform parent, CeaseCondition released){
+      if(sfx.preventDuplicatesOnTransforms)
+        StartCoroutine(ReleaseWhenRoutine(sfx, parent, released));
+    }
+
+    IEnumerator ReleaseWhenRoutine(Sound sfx, Transform parent, CeaseCondition released){
+      yield return new WaitUntil(() => released());
+      if(soundContainers.TryGetValue(sfx, out var parents))
+        parents.Remove(parent);
+    }
+
     bool CancelDueToBeingDuplicate(Sound sfx, Transform parent){
       // Sounds without this flag always play. The first play on a transform records it, and any
-      // later one is cancelled.
+      // later one is cancelled until that play is released.
       if(sfx.preventDuplicatesOnTransforms){
         if(soundContainers.ContainsKey(sfx)){
           if(soundContainers[sfx].Contains(parent)){

@@ -154,6 +154,8 @@ public class Connectome
         distanceFromCenterMap = DistanceFromCenterMap(sites);
         orderByDistanceFromCenter = OrderByDistanceFromCenter(sites, distanceFromCenterMap);
 
+        // Without edges the sites stand unlinked, rather than keeping an earlier Populate's links.
+        connectome = new bool[sites.Length, sites.Length];
         if (edges)
         {
             connectome = ConnectomeByNeighbours(sites, distmap, connectivity);
@@ -189,7 +191,7 @@ public class Connectome
         {
             Extensions.GizmoCirc(GetPosition3D(x), GetPlane3DNormal(), Color.cyan, radiuses[x]);
         }
-        // connectome stays empty until Populate runs with edges set, so drawing is skipped then.
+        // connectome stays empty until the first Populate, so drawing is skipped then.
         if (edges && connectome.Length > 0)
         {
             for (int x = 0; x < sites.Length; x++)
@@ -558,7 +560,8 @@ public class Connectome
                     {
                         edges.RemoveAt(j);
                         // Removing j below i shifts the current edge down one slot.
-                        i--;
+                        if (j < i)
+                            i--;
                         break;
                     }
                 }

@@ -42,11 +42,11 @@ namespace quicken {
 			// transform the direction by the camera so 'forward' is in the same direction as the user's view
 			var fromWorldToScreen = cameratransform.InverseTransformDirection(direction);
 
-			// remove the up component
-			var projectedOnPlane = Vector3.ProjectOnPlane(fromWorldToScreen, cameratransform.up);
+			// remove the up component (the camera's own up, in its space)
+			var projectedOnPlane = Vector3.ProjectOnPlane(fromWorldToScreen, Vector3.up);
 
 			// find the angle between right and whatever direction is left
-			var angle = -Vector3.SignedAngle(Vector3.right, projectedOnPlane, cameratransform.up);
+			var angle = -Vector3.SignedAngle(Vector3.right, projectedOnPlane, Vector3.up);
 
 			// set the rotation
 			return Quaternion.Euler(0, 0, angle);

@@ -3,6 +3,8 @@ using UnityEngine;
 
 namespace quicken {
     public class PauseGame : MonoBehaviour {
+        private bool holdsPause;
+
         /// <summary>
         /// Waits for the manager to register, since it may start after this object.
         /// </summary>
@@ -11,14 +13,17 @@ namespace quicken {
                 return ServiceLocator.Available<PauseManager>();
             });
             ServiceLocator.Get<PauseManager>().Pause();
+            holdsPause = true;
         }
 
         /// <summary>
-        /// Unpauses only once per disable, balancing the single Pause call made in Start.
+        /// Unpauses only while it holds the single Pause call made in Start, so that call is
+        /// balanced once.
         /// </summary>
         private void OnDisable() {
-            if (ServiceLocator.Available<PauseManager>()) {
+            if (holdsPause && ServiceLocator.Available<PauseManager>()) {
                 ServiceLocator.Get<PauseManager>().Unpause();
+                holdsPause = false;
             }
         }
     }

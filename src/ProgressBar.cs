@@ -12,6 +12,11 @@ namespace quicken {
             fill.material = Instantiate(fill.material);
         }
 
+        private void OnDestroy() {
+            // The copy is this bar's own, so it goes with the bar.
+            Destroy(fill.material);
+        }
+
         public void Set(float progress) {
             fill.fillAmount = progress;
         }

@@ -164,6 +164,7 @@ namespace quicken
             if (!IsLoadedStateValid())
             {
                 DebugMessage("Loaded save data invalid");
+                InitializeSaveData();
             }
 
 

@@ -38,7 +38,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void UISounds_HoverPressAndDrag_AndALoopGuardedOnATransformIsHeardAgainOnceItCeased() {
+        public void UISounds_HoverPressAndDrag_AndASoundGuardedOnATransformIsHeardAgainOnceItEnds() {
             Start();
             Run("hover MapsButton", "drag MapsButton", "frames 1");
             Assert.Single(Playing("ui_hover"));
@@ -47,6 +47,17 @@ namespace quicken.Tests {
             StartMapFromMenuKeepingSession();
             Run("axis Walk 1", "wait 0.3", "axis Walk 0", "wait 1", "axis Walk 1", "wait 0.3");
             Assert.Single(Playing("critter_walkLoop"), a => a.transform.parent == hero.transform);
+
+            // A guarded one-shot is heard again once it has finished: the grav field's bounce.
+            UnityEngine.SceneManagement.SceneManager.LoadScene("DebugMap");
+            Run("wait 0.5");
+            for (int i = 0; i < 2; i++) {
+                hero.fps.Teleport(new Vector3(-30, 0.05f, 38));
+                hero.fps.ClearVelocity();
+                Run("axis Walk 1", "wait 0.2", "axis Walk 0");
+                Assert.Single(Playing("gravfield"));
+                Run("wait 2");
+            }
         }
 
         void StartMapFromMenuKeepingSession() {

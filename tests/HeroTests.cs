@@ -199,6 +199,10 @@ namespace quicken.Tests {
             Assert.True(Image("GroundIndicator/Marker").color.a < 0.1f);
             Assert.NotEqual(Color.white, Image("AirJumpCounter/Dot0").color);
             Assert.Equal(0.5f, Image("CritterStatus/Bar/HealthBar/Fill").fillAmount);
+            fps.Set("_targetPitch", 40f); // looking down
+            Run("frames 1");
+            new BlastEvent(blast, fps.centerOfMass + new Vector3(-1, 0, 1).normalized, Vector3.back, false).Invoke();
+            Assert.Equal(142.5f, Host.Find("DamageIndicator/Arrow").transform.localEulerAngles.z, 1); // ahead and left, seen from the pitched view
         }
     }
 }

@@ -50,6 +50,13 @@ namespace quicken.Tests
             foreach (var e in left)
                 foreach (var f in left)
                     Assert.False(Crosses(d.GetPosition(e.x), d.GetPosition(e.y), d.GetPosition(f.x), d.GetPosition(f.y)), $"{e} crosses {f}");
+
+            // Populated again without edges and with more sites: no links, none left from before.
+            d.edges = false;
+            d.count = 20;
+            d.Populate();
+            Assert.Empty(d.GetNeighbours(19));
+            Assert.Empty(d.GetEdges());
         }
 
         [Fact]

@@ -165,6 +165,12 @@ namespace quicken.Tests {
             Start();
             Run("click MapsButton", "wait 0.1");
             Assert.Contains("p0.1.0.13", File.ReadAllText(save.path));
+
+            // Data of another build, loaded later, is replaced the same way.
+            File.WriteAllText(save.path, File.ReadAllText(save.path).Replace("p0.1.0.13", "p0.0.9"));
+            Find<SaveManager>().Load();
+            Run("click MenuButton", "wait 0.1");
+            Assert.Contains("p0.1.0.13", File.ReadAllText(save.path));
         }
 
         [Fact]
