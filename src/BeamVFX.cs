@@ -50,8 +50,8 @@ namespace quicken
 			// Then apply some perlin noise to those lerp positions
 			for(var i = 0; i < pointCount; i ++)
 			{
-				// we want it to be a float from 0 to 1
-				var lerpRatio = i / (float)pointCount;
+				// we want it to be a float from 0 to 1, the last point on the end point
+				var lerpRatio = i / Mathf.Max(1f, pointCount - 1);
 
 				var point = Vector3.Lerp(startPoint, endPositon, lerpRatio);
 
@@ -62,8 +62,8 @@ namespace quicken
 					Mathf.PerlinNoise(point.z * noise.z, Time.time * noiseShift.z) - 0.5f);
 
 				var rateOffset = new Vector3(offsetX, offsetY, offsetZ);
-				// Sine weighting is zero at the start and peaks mid-line, keeping the start end
-				// pinned to this transform.
+				// Sine weighting is zero at both ends and peaks mid-line, keeping the ends pinned
+				// to this transform and the end point.
 				rateOffset *= Mathf.Sin(lerpRatio * Mathf.PI);
 
 				point += Vector3.Scale(rateOffset, noiseAmplitude);

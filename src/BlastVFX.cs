@@ -39,6 +39,9 @@ namespace quicken
 
 		private void OnDestroy()
 		{
+			// Each ring's material was copied when Start faded it, and the copies go with the blast.
+			foreach (var ring in body.GetComponentsInChildren<MeshRenderer>())
+				Destroy(ring.material);
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace quicken
 			if(sensor)
 			{
 				Gizmos.color = sensor.isTriggered ? Color.green : Color.red;
-				Gizmos.DrawLine(transform.position, sensor.transform.position);
+				Gizmos.DrawLine(Vector3.zero, transform.InverseTransformPoint(sensor.transform.position));
 			}
 		}
 
@@ -69,11 +69,13 @@ namespace quicken
 		}
 
 		/// <summary>
-		/// Wave.onFinished is static, so any finishing wave in the scene advances this encounter
-		/// while it is enabled.
+		/// Wave.onFinished is static, so only the wave this encounter is playing advances it.
 		/// </summary>
 		private void OnWaveFinished(Wave obj)
 		{
+			if(!isPlaying || obj != waves[waveIndex])
+				return;
+
 			waveIndex++;
 
 			// Move to next wave if exists

@@ -27,7 +27,7 @@ namespace quicken
 			if(sensor)
 			{
 				Gizmos.color = sensor.isTriggered ? Color.green : Color.red;
-				Gizmos.DrawLine(transform.position, sensor.transform.position);
+				Gizmos.DrawLine(Vector3.zero, transform.InverseTransformPoint(sensor.transform.position));
 			}
 		}
 

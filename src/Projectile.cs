@@ -203,9 +203,9 @@ namespace quicken
 
 			var contact = collision.GetContact(0);
 			var v = rigidbody.velocity;
-			// Compares against a 2D down vector, so only the x and y of the normal are taken into
-			// account.
-			var floor = Vector2.Angle(contact.normal, Vector2.down) >= 80f;
+			// A floor faces up: its normal is within 80 degrees of straight up, so walls are not
+			// floors.
+			var floor = Vector3.Angle(contact.normal, Vector3.up) <= 80f;
 			if (floor && v.y < projectileConfig.upwardBounce)
 			{
 				// Only reached when v.y is below upwardBounce, so this always yields upwardBounce.

@@ -47,7 +47,7 @@ namespace quicken
 		/// </summary>
 		public float progress => reservesSpent / (float)reserves;
 		public bool isInfinite => reserves <= 0;
-		public bool isOutOfReserves => reservesSpent >= reserves;
+		public bool isOutOfReserves => !isInfinite && reservesSpent >= reserves;
 
 		/// <summary>
 		/// Requires both the reserves spent and every spawned client destroyed.

@@ -244,7 +244,8 @@ namespace quicken
             }
 
             canFire = true;
-            canFire &= (weaponState.burstsThisVolley < weapon.burstsPerVolley);
+            // A burst under way may finish, though its start already counts toward the volley.
+            canFire &= (weaponState.burstsThisVolley < weapon.burstsPerVolley || weaponState.isBursting);
             canFire &= weaponState.hasAmmo;
             canFire &= !weaponState.isReloading;
             canFire &= !isSwapping;
@@ -266,8 +267,8 @@ namespace quicken
                     {
                         StartVolley();
                     }
-                    // StartBurst increments burstsThisVolley. That makes the burst count the limit
-                    // checked by canFire above.
+                    // StartBurst increments burstsThisVolley, the count checked by canFire above
+                    // before a new burst.
                     if (weaponState.shotsThisBurst == 0)
                     {
                         StartBurst();
@@ -429,9 +430,9 @@ namespace quicken
                 Ray scatteredRay = new Ray(ray.origin, scatteredDir);
                 RaycastHit scatteredInfo = default;
                 bool scatteredIsHit = Physics.Raycast(scatteredRay, out scatteredInfo, weapon.maxDistance, CollisionMask.Hitscan, QueryTriggerInteraction.Ignore);
+                ray = scatteredRay;
                 scatteredInfo = ExtendHit(scatteredIsHit, scatteredInfo);
 
-                ray = scatteredRay;
                 hitinfo = scatteredInfo;
                 isHit = scatteredIsHit;
             }
@@ -467,8 +468,8 @@ namespace quicken
         }
 
         /// <summary>
-        /// The fake point is built from the field ray, not from the ray that was cast. In the
-        /// scatter pass, ray still holds the unscattered ray at the time of the call.
+        /// The fake point is built from the field ray, so it is set to the ray that was cast before
+        /// the call.
         /// </summary>
         RaycastHit ExtendHit(bool isHit, RaycastHit hitinfo)
         {

@@ -136,6 +136,11 @@ namespace quicken
         /// <param name="delta">Switching to previous or next weapon</param>
         void Cycle(int delta)
         {
+            // The same guards as SwitchTo, since the wrap below needs a loadout with weapons.
+            if (loadout == null || weapons.NullOrEmpty())
+            {
+                return;
+            }
             if (cycleTimeout.isCompleted)
             {
                 cycleTimeout.Reset();
@@ -150,18 +155,17 @@ namespace quicken
         /// <param name="index">Index.</param>
         void SwitchTo(int index)
         {
-            // This check runs before the index is wrapped. A key past the loadout size therefore
-            // wraps, for example key 5 with 3 weapons selects index 1.
-            if (weaponIndex == index)
-            {
-                return;
-            }
-            
             if (loadout == null)
             {
                 return;
             }
             if (weapons.NullOrEmpty())
+            {
+                return;
+            }
+            // A key past the loadout size wraps, for example key 5 with 3 weapons selects index 1,
+            // and the check for the weapon already equipped runs on the wrapped index.
+            if (weaponIndex == index % weapons.Length)
             {
                 return;
             }

@@ -61,6 +61,17 @@ namespace quicken.Tests {
             Run("button Weapon_1 down", "frames 1");
             Assert.Same(Arena.Rifle, wpn.weapon);
             Assert.Equal(Color.white, Host.Find("InputOverlay/Weapon1").GetComponent<UnityEngine.UI.Image>().color);
+
+            // A loadout with no weapons: cycling does nothing.
+            var weapons = wpn.loadout.weapons;
+            wpn.loadout.weapons = new WeaponConfig[0];
+            try {
+                Run("button Weapon_1 up", "button Weapon_Next down", "wait 0.3", "button Weapon_Next up");
+                Assert.Empty(EngineLoop.exceptions);
+                Assert.Same(Arena.Rifle, wpn.weapon);
+            } finally {
+                wpn.loadout.weapons = weapons;
+            }
         }
 
         [Fact]
@@ -88,6 +99,15 @@ namespace quicken.Tests {
             Assert.Equal(4, state.ammoLeft);
             Run("key T down", "frames 1", "key T up");
             Assert.Equal(6, state.ammoLeft);
+
+            // One burst a volley: a held pull fires that whole burst, then no more.
+            Arena.Rifle.burstsPerVolley = 1;
+            try {
+                Run("button Shoot down", "wait 1");
+                Assert.Equal(4, state.ammoLeft);
+            } finally {
+                Arena.Rifle.burstsPerVolley = 99;
+            }
         }
 
         float ReloadTime() {

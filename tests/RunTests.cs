@@ -292,10 +292,20 @@ namespace quicken.Tests {
             Assert.Contains("Encounter has finished.", Log);
             Assert.Contains("VictoryEncounter has begun.", Log); // its sensor saw the end and switched it on
             Assert.Null(GameObject.Find("Encounter"));
+
+            // Another encounter's wave finishing leaves one that waits for its sensor waiting.
+            StartDebugMap();
+            var mark = Log.Length;
+            GameObject.Find("VictorySwitch").GetComponent<ObjectActivator>().Get<GameObject>("target").SetActive(true);
+            Run("wait 1.2");
+            KillSpawned();
+            Run("frames 3");
+            Assert.Contains("VictoryEncounter has finished.", Log.Substring(mark));
+            Assert.DoesNotContain("of Encounter has begun.", Log.Substring(mark));
         }
 
         [Fact]
-        public void SpawnPoint_WaitsWhileBlocked_AndFinishesOnlyWhenItsClientsAreGone() {
+        public void SpawnPoint_WaitsWhileBlocked_FinishesOnlyWhenItsClientsAreGone_AndNeverWithoutReserves() {
             StartDebugMap();
             Place(new Vector3(60, 0.05f, -20));
             Place(new Vector3(56, 0.05f, -50)); // standing on SpawnA's spot
@@ -315,6 +325,18 @@ namespace quicken.Tests {
             Run("frames 1");
             Assert.True(spawner.isFinished);
             Assert.Contains("SpawnA is finished.", Log);
+
+            // With no reserves set it spawns for ever: never finished, however many of its clients die.
+            StartDebugMap();
+            var mark = Log.Length;
+            var endless = Spawner("SpawnA").Set("reserves", 0);
+            Place(new Vector3(60, 0.05f, -20));
+            Run("wait 1.2");
+            KillSpawned();
+            Run("wait 2.1");
+            Assert.False(endless.isFinished);
+            Assert.DoesNotContain("Wave 1 of Encounter has begun.", Log.Substring(mark));
+            Assert.Single(Spawned());
         }
 
         // ---- J16 the end of a run ----
