@@ -21,25 +21,19 @@ namespace quicken {
 		private void Awake() {
 			owner = GetComponentInParent<Critter>();
 			// Kept from Awake to OnDestroy: the bar hides itself while its owner is the hero and
-			// must still hear when it stops being the hero.
+			// must still hear when that ends, and follow the owner's health meanwhile.
 			Critter.onControllerChanged += OnControllerChanged;
+			Mortal.onChange += OnHealthChanged;
 		}
 
 		private void OnDestroy() {
 			Critter.onControllerChanged -= OnControllerChanged;
+			Mortal.onChange -= OnHealthChanged;
 		}
 
 		private void Start() {
 			// Fetched in Start, not Awake, so CameraManager can register first.
 			camera = ServiceLocator.Get<CameraManager>().herocam;
-		}
-
-		private void OnEnable() {
-			Mortal.onChange += OnHealthChanged;
-		}
-
-		private void OnDisable() {
-			Mortal.onChange -= OnHealthChanged;
 		}
 
 		private void Update() {

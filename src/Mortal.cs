@@ -269,10 +269,15 @@ namespace quicken
         }
 
         /// <summary>
-        /// Raises onKilled but not onChange, and no death blast or spawn.
+        /// Raises onKilled but not onChange, and no death blast or spawn. A mortal with no hp left
+        /// is already dead; the despawn waits for the frame's end, so hp is zeroed to keep a later
+        /// physics step's killzone from killing it again.
         /// </summary>
         private void Gib()
         {
+            if (hp <= 0)
+                return;
+            hp = 0;
             onKilled?.Invoke(this);
             owner.Despawn();
 

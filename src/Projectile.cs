@@ -308,6 +308,7 @@ namespace quicken
 		void Detonate()
 		{
 			if (spent) return;
+			spent = true;
 			new BlastEvent(
 				blastConfig,
 				transform.position,
@@ -320,7 +321,6 @@ namespace quicken
 
 		void Despawn()
 		{
-			spent = true;
 			Destroy(gameObject);
 		}
 

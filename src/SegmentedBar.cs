@@ -15,6 +15,11 @@ namespace quicken {
             fill.material = Instantiate(fill.material);
         }
 
+        private void OnDestroy() {
+            // The copy is this bar's own, so it goes with the bar.
+            Destroy(fill.material);
+        }
+
         public void Set(int total, int count) {
             Set(total, count, fill.color);
         }

@@ -67,12 +67,10 @@ namespace quicken
 
 			if (projectOnGround)
 			{
-				// The return value is ignored; with no ground within 100 units hit stays default
-				// and pos becomes near the world origin plus the offset.
-				Physics.Raycast(pos, Vector3.down, out RaycastHit hit, 100,
-					CollisionMask.Ground, QueryTriggerInteraction.Ignore);
-
-				pos = hit.point + Vector3.up * offsetFromGround;
+				// With no ground within 100 units the spawner's own position is kept.
+				if (Physics.Raycast(pos, Vector3.down, out RaycastHit hit, 100,
+					CollisionMask.Ground, QueryTriggerInteraction.Ignore))
+					pos = hit.point + Vector3.up * offsetFromGround;
 			}
 
 			return pos;

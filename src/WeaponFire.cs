@@ -206,12 +206,13 @@ namespace quicken
         }
 
         /// <summary>
-        /// Blocks firing for the rest of this frame's Update. The flag is cleared at the end of
-        /// Update.
+        /// A swap of this controller's weapon blocks firing for the rest of this frame's Update.
+        /// The flag is cleared at the end of Update.
         /// </summary>
         private void OnSwap(WeaponSwitcher obj)
         {
-            isSwapping = true;
+            if (obj.controller == controller)
+                isSwapping = true;
         }
 
         /// <summary>
@@ -249,6 +250,7 @@ namespace quicken
             canFire &= weaponState.hasAmmo;
             canFire &= !weaponState.isReloading;
             canFire &= !isSwapping;
+            canFire &= !isJammed;
             // Weapons with hitRequired only fire when the scattered ray actually struck something.
             canFire &= !weapon.hitRequired || isHit;
 

@@ -42,6 +42,7 @@ namespace quicken.Tests {
             // row of three (each blasted once, body and back tank alike) and stopping at the backstop.
             Run("button Shoot down", "frames 1", "button Shoot up");
             Assert.Equal(-1.5f, fps.velocity.z, 2);
+            World.Spawn(Arena.GruntFab, "Newcomer", new Vector3(30, 0.05f, 30), quicken.Critter.Controller.NPC); // its weapon readied mid-burst
             Run("wait 0.5");
             Assert.Equal(new[] { 30, 30, 30, 40 }, Hps("Grunt1", "Grunt2", "Grunt3", "Hidden"));
             Assert.Equal(4, state.ammoLeft);
@@ -90,6 +91,8 @@ namespace quicken.Tests {
             Run("wait 0.8");
             Assert.Equal((6, 3, 1), (shots, bursts, jams));
             Assert.True(state.isReloading && wpn.firing.isJammed);
+            Run("wait 1.6");
+            Assert.Equal((false, 6), (state.isReloading, shots)); // reloaded, but held fire stays jammed
             Run("button Shoot up", "frames 1");
             Assert.False(wpn.firing.isJammed);
             Run("wait 1.5");
@@ -340,6 +343,15 @@ namespace quicken.Tests {
             Run("frames 20", "button Shoot down", "frames 1", "button Shoot up", "wait 0.3");
             Assert.Equal((0, 2), (Grenades().Length, blasts.Count));
             Arena.Grenade.maxDistanceFromOrigin = 60f;
+
+            // Its last bounce spent on a grunt only removes it, but hitting a critter still sets it off.
+            Arena.Grenade.bounceCount = 1;
+            Arena.Grenade.detonateOnBounceCount = false;
+            Place(new Vector3(0, 0.05f, 0), 10);
+            Run("key T down", "frames 1", "key T up", "frames 20", "button Shoot down", "frames 1", "button Shoot up", "wait 0.5");
+            Assert.Equal((0, 3, "GrenadeBlast"), (Grenades().Length, blasts.Count, blasts.Last()));
+            Arena.Grenade.bounceCount = 2;
+            Arena.Grenade.detonateOnBounceCount = true;
 
             // Any blast that reaches it sets it wild (it may now home on either side, and hit its owner).
             Run("key T down", "frames 1", "key T up", "frames 20", "button Shoot down", "frames 1", "button Shoot up");

@@ -135,7 +135,9 @@ namespace quicken.Tests {
             var first = hero;
             Assert.Equal("Hero", first.name);
             Assert.Equal(CollisionLayer.Hero, first.gameObject.layer);
-            Run("key Tab down", "frames 1", "key Tab up", "frames 1", "key Tab down", "frames 1", "key Tab up", "frames 1");
+            new BlastEvent(ScriptableObject.CreateInstance<BlastConfig>().Set("damage", 40).Set("radius", 1f), fps.centerOfMass, Vector3.up, false).Invoke();
+            Run("wait 0.6", "key Tab down", "frames 1", "key Tab up", "frames 1", "key Tab down", "frames 1", "key Tab up", "frames 1");
+            Assert.Equal(0.3f, Host.Find("Hero/CritterStatus/Bar/HealthBar/Fill").GetComponent<UnityEngine.UI.Image>().fillAmount, 2); // hit while it was the hero
             Assert.Equal("Buddy", hero.name);
             Assert.True(hero.isHero);
             Assert.Equal(CollisionLayer.Hero, hero.transform.Find("Skin").gameObject.layer);

@@ -330,13 +330,14 @@ namespace quicken.Tests {
             StartDebugMap();
             var mark = Log.Length;
             var endless = Spawner("SpawnA").Set("reserves", 0);
+            endless.transform.position += Vector3.up * 150; // no ground within reach below: spawns at its own place
             Place(new Vector3(60, 0.05f, -20));
             Run("wait 1.2");
             KillSpawned();
             Run("wait 2.1");
             Assert.False(endless.isFinished);
             Assert.DoesNotContain("Wave 1 of Encounter has begun.", Log.Substring(mark));
-            Assert.Single(Spawned());
+            Assert.Equal(new Vector3(56, 0, -50), Vector3.Scale(Spawned().Single().transform.position, new Vector3(1, 0, 1)));
         }
 
         // ---- J16 the end of a run ----
