@@ -456,6 +456,8 @@ namespace quicken{
     }
 
     IEnumerator ReleaseWhenRoutine(Sound sfx, Transform parent, CeaseCondition released){
+      // Tested first at the end of the frame, as the despawn does.
+      yield return new WaitForEndOfFrame();
       yield return new WaitUntil(() => released());
       if(soundContainers.TryGetValue(sfx, out var parents))
         parents.Remove(parent);
