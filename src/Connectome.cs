@@ -154,8 +154,6 @@ public class Connectome
         distanceFromCenterMap = DistanceFromCenterMap(sites);
         orderByDistanceFromCenter = OrderByDistanceFromCenter(sites, distanceFromCenterMap);
 
-        // Without edges the sites stand unlinked, rather than keeping an earlier Populate's links.
-        connectome = new bool[sites.Length, sites.Length];
         if (edges)
         {
             connectome = ConnectomeByNeighbours(sites, distmap, connectivity);
@@ -163,6 +161,11 @@ public class Connectome
                 RemoveCrossingEdges(sites, connectome);
             if (!edgesCanCrossSites)
                 RemoveEdgesCrossingThirdPartySites(sites, radiuses, connectome);
+        }
+        else
+        {
+            // The sites stand unlinked, rather than keeping an earlier Populate's links.
+            connectome = new bool[sites.Length, sites.Length];
         }
 
         // Reseeds the global Random so later callers do not keep replaying the generation seed.

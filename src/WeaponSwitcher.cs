@@ -136,16 +136,11 @@ namespace quicken
         /// <param name="delta">Switching to previous or next weapon</param>
         void Cycle(int delta)
         {
-            // The same guards as SwitchTo, since the wrap below needs a loadout with weapons.
-            if (loadout == null || weapons.NullOrEmpty())
-            {
-                return;
-            }
             if (cycleTimeout.isCompleted)
             {
                 cycleTimeout.Reset();
-                // Mod wraps negative values, so going back from index 0 lands on the last weapon.
-                SwitchTo(NumericExtensions.Mod(weaponIndex + delta, weapons.Length));
+                // SwitchTo wraps the index, so going back from index 0 lands on the last weapon.
+                SwitchTo(weaponIndex + delta);
             }
         }
 
@@ -163,13 +158,13 @@ namespace quicken
             {
                 return;
             }
-            // A key past the loadout size wraps, for example key 5 with 3 weapons selects index 1,
-            // and the check for the weapon already equipped runs on the wrapped index.
-            if (weaponIndex == index % weapons.Length)
+            // Mod wraps past either end, once a loadout with weapons is known: key 5 with 3
+            // weapons selects index 1, and the already-equipped check runs on the wrapped index.
+            if (weaponIndex == NumericExtensions.Mod(index, weapons.Length))
             {
                 return;
             }
-            weaponIndex = index % weapons.Length;
+            weaponIndex = NumericExtensions.Mod(index, weapons.Length);
             controller.weapon = weapons[weaponIndex];
             onSwap?.Invoke(this);
         }
