@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 namespace quicken.Tests {
-    /// <summary>J8, J9, J10, J13: weapons, blasts and damage, projectiles, pickups (Map02).</summary>
+    /// <summary>Weapons, blasts and damage, projectiles, pickups (Map02).</summary>
     public class CombatTests : GameTest {
         Critter hero => ServiceLocator.Get<CritterManager>().hero;
         FPSController fps => hero.fps;
@@ -35,7 +35,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J8_SwitchWeapons_BurstPenetratesEachCritterOnce_AndKicksBack() {
+        public void SwitchWeapons_BurstPenetratesEachCritterOnce_AndKicksBack() {
             StartArena();
             Assert.Same(Arena.Rifle, wpn.weapon);
             // One short pull: the burst of two finishes by itself, each round passing through the
@@ -136,7 +136,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J9_BomberDiesInABlastThatFallsOffAndStopsAtWalls_ItsShockwaveHitsTheHero_AndAGruntCorpseRevives() {
+        public void BomberDiesInABlastThatFallsOffAndStopsAtWalls_ItsShockwaveHitsTheHero_AndAGruntCorpseRevives() {
             StartArena();
             Place(new Vector3(20, 0.05f, 2));
             Run("button Shoot down", "frames 1", "button Shoot up", "wait 0.2");
@@ -277,7 +277,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J10_GrenadeBouncesUpThenGoesOff_HomesOnAMonster_AndOnAltBlastJumpsTheHero() {
+        public void GrenadeBouncesUpThenGoesOff_HomesOnAMonster_AndOnAltBlastJumpsTheHero() {
             StartArena("Weapon_2");
             // Fired at the floor: the first bounce pops a spark and hops up at 4, the second sets it off.
             Place(new Vector3(-40, 0.05f, -40), 0, 30);
@@ -367,7 +367,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J13_GemsDropPerDamage_PulledOnesHealAndFuel_UnclaimedOnesExpire() {
+        public void GemsDropPerDamage_PulledOnesHealAndFuel_UnclaimedOnesExpire() {
             StartArena();
             Place(new Vector3(-10, 0.05f, -30));
             Run("button Shoot down", "frames 1", "button Shoot up", "wait 0.3");

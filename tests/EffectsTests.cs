@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 namespace quicken.Tests {
-    /// <summary>J20-J23: audio, debug commands, replay and effects.</summary>
+    /// <summary>Audio, debug commands, replay and effects.</summary>
     public class EffectsTests : GameTest {
         Critter hero => ServiceLocator.Get<CritterManager>().hero;
 
@@ -18,7 +18,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J20_EventsPlayTheirSounds_LoopsFadeOut_AndOneShotsAreDestroyed() {
+        public void EventsPlayTheirSounds_LoopsFadeOut_AndOneShotsAreDestroyed() {
             StartMapFromMenu();
             Assert.Single(Playing("music_Map01"));
             Run("button Jump down", "frames 2", "button Jump up", "wait 0.3");
@@ -65,7 +65,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J21_CheckpointReplayToggleAndScreenshot() {
+        public void CheckpointReplayToggleAndScreenshot() {
             Start("Game");
             Run("wait 0.5");
             var start = hero.transform.position;
@@ -86,7 +86,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J22_ReplayRestoresRecordedPoses_WithinCapacity_AndTheGhostRetracesThePath() {
+        public void ReplayRestoresRecordedPoses_WithinCapacity_AndTheGhostRetracesThePath() {
             Start("Game");
             Run("wait 0.5");
             var replay = ServiceLocator.Get<ReplayManager>();
@@ -109,7 +109,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J23_EffectsDriveWhatTheyHold_ThenEnd() {
+        public void EffectsDriveWhatTheyHold_ThenEnd() {
             Start("Map02");
             Run("wait 0.5");
             var grunt = EngineLoop.SceneObjects().First(g => g.name == "Grunt1").GetComponent<Critter>();

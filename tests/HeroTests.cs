@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 namespace quicken.Tests {
-    /// <summary>J7, J12, J19: the hero moves, the camera follows.</summary>
+    /// <summary>The hero moves, the camera follows.</summary>
     public class HeroTests : GameTest {
         Critter hero => ServiceLocator.Get<CritterManager>().hero;
         FPSController fps => hero.fps;
@@ -22,7 +22,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J7_WalkStrafeJumpAndLook() {
+        public void WalkStrafeJumpAndLook() {
             StartMap();
             Assert.True(fps.isGrounded);
             Run("axis Walk 1", "wait 1");
@@ -130,7 +130,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J12_FirstHumanBecomesHero_AndTabCyclesIt() {
+        public void FirstHumanBecomesHero_AndTabCyclesIt() {
             StartMap();
             var first = hero;
             Assert.Equal("Hero", first.name);
@@ -150,7 +150,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J19_CameraFollowsTheHero_FovFollowsSettingAndSpeed_AndIsReleasedOnDespawn() {
+        public void CameraFollowsTheHero_FovFollowsSettingAndSpeed_AndIsReleasedOnDespawn() {
             StartMap();
             var cam = Camera.main;
             Assert.Equal(fps.cameraTarget.position, cam.transform.position);
@@ -172,7 +172,7 @@ namespace quicken.Tests {
         static UnityEngine.UI.Image Image(string path) => Host.Find(path).GetComponent<UnityEngine.UI.Image>();
 
         [Fact]
-        public void J18_HudFollowsTheHero() {
+        public void HudFollowsTheHero() {
             StartMap();
             Assert.Equal(0.5f, Image("HealthBar/Fill").fillAmount);
             Assert.True(Image("GroundIndicator/Marker").color.a > 0.4f);

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 namespace quicken.Tests {
-    /// <summary>J11, J14, J15, J16: monsters, gadgets, encounters and the end of a run, in the Debug Room.</summary>
+    /// <summary>Monsters, gadgets, encounters and the end of a run, in the Debug Room.</summary>
     public class RunTests : GameTest {
         Critter hero => ServiceLocator.Get<CritterManager>().hero;
         FPSController fps => hero.fps;
@@ -50,10 +50,10 @@ namespace quicken.Tests {
             fps.Set("_targetYaw", euler.y).Set("_targetPitch", euler.x > 180 ? euler.x - 360 : euler.x);
         }
 
-        // ---- J11 monsters ----
+        // ---- monsters ----
 
         [Fact]
-        public void J11_MonsterIdles_ChasesAHorn_AttacksInRange_IsStunned_AndObeysThePlayer() {
+        public void MonsterIdles_ChasesAHorn_AttacksInRange_IsStunned_AndObeysThePlayer() {
             StartDebugMap();
             var grunt = Named("Grunt");
             grunt.fsm.Set("debug", true);
@@ -179,10 +179,10 @@ namespace quicken.Tests {
             Assert.Equal(turret.fps.cameraTarget.position, Camera.main.transform.position);
         }
 
-        // ---- J14 gadgets ----
+        // ---- gadgets ----
 
         [Fact]
-        public void J14_GadgetsActOnTheHero() {
+        public void GadgetsActOnTheHero() {
             StartDebugMap();
             Place(new Vector3(-30, 0.05f, 0)); // the fuel drain pad
             Run("wait 0.5");
@@ -262,10 +262,10 @@ namespace quicken.Tests {
             Assert.Equal((false, 1), (once.isTriggered, once.Get<int>("triggerCount")));
         }
 
-        // ---- J15 encounters ----
+        // ---- encounters ----
 
         [Fact]
-        public void J15_TheSensorStartsTheWavesOneAfterAnother() {
+        public void TheSensorStartsTheWavesOneAfterAnother() {
             StartDebugMap();
             Place(new Vector3(60, 0.05f, -20)); // the encounter's sensor
             Place(new Vector3(0, 0.05f, 0));
@@ -340,10 +340,10 @@ namespace quicken.Tests {
             Assert.Equal(new Vector3(56, 0, -50), Vector3.Scale(Spawned().Single().transform.position, new Vector3(1, 0, 1)));
         }
 
-        // ---- J16 the end of a run ----
+        // ---- the end of a run ----
 
         [Fact]
-        public void J16_TheGoalOpensVictory_WithKillsTimeParAndBest_AndDeathOpensDefeat() {
+        public void TheGoalOpensVictory_WithKillsTimeParAndBest_AndDeathOpensDefeat() {
             StartDebugMap();
             HitByHero(Named("Grunt"), 1000);
             Run("axis Walk 1", "wait 2");

@@ -7,10 +7,10 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace quicken.Tests {
-    /// <summary>J1-J6, J17, J28: start, screens, maps, settings, save data and pause.</summary>
+    /// <summary>Start, screens, maps, settings, save data and pause.</summary>
     public class ScreensTests : GameTest {
         [Fact]
-        public void J1_Start_BootstrapsSettings_AndMakesPersistentSystemsOnce() {
+        public void Start_BootstrapsSettings_AndMakesPersistentSystemsOnce() {
             Start();
             Assert.True(ServiceLocator.Available<UserSettings>());
             Assert.Null(GameObject.Find("EditorNotes"));
@@ -26,7 +26,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J2_Buttons_AndEscape_MoveBetweenScreens() {
+        public void Buttons_AndEscape_MoveBetweenScreens() {
             Start();
             Run("click OptionsButton", "wait 0.1");
             Assert.Equal(new[] { "Menu", "Options" }, LoadedScenes());
@@ -69,7 +69,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J3_MessageOfTheDay_AndLinks() {
+        public void MessageOfTheDay_AndLinks() {
             Start();
             Assert.Equal("Welcome, runner", GameObject.Find("Title").GetComponent<TMPro.TMP_Text>().text);
             Run("click CTA", "click DiscordButton", "click TwitterButton");
@@ -79,7 +79,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J4_MapSelect_ShowsThePool_AndLoadsTheChosenMap() {
+        public void MapSelect_ShowsThePool_AndLoadsTheChosenMap() {
             Start("Maps");
             Run("wait 0.1");
             Assert.Equal("Tower Climb", Host.Find("MapItem1/Label").GetComponent<TMPro.TMP_Text>().text);
@@ -92,7 +92,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J4_GameAlone_LoadsTheDefaultMap_AndAMapSceneStartsTheGame() {
+        public void GameAlone_LoadsTheDefaultMap_AndAMapSceneStartsTheGame() {
             Start("Game");
             Run("wait 0.1");
             Assert.Equal(new[] { "Game", "Map01" }, LoadedScenes());
@@ -107,7 +107,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J5_Settings_AreKeptAcrossRuns_AndReachTheMixer() {
+        public void Settings_AreKeptAcrossRuns_AndReachTheMixer() {
             Start();
             Run("click OptionsButton", "wait 0.1", "slider FOV 0.8", "slider LookSpeed 0.3", "slider MasterVolume 0.5", "toggle InvertY on");
             Assert.Equal("108", Host.Find("FOV/Value").GetComponent<TMPro.TMP_Text>().text);
@@ -139,7 +139,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J6_SaveData_IsWrittenOnNavigation_ReadBack_AndErased() {
+        public void SaveData_IsWrittenOnNavigation_ReadBack_AndErased() {
             Start();
             var save = Find<SaveManager>();
             Assert.False(save.HasSaveFile());
@@ -174,7 +174,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J17_Pauses_Nest_AndBlankTheInput() {
+        public void Pauses_Nest_AndBlankTheInput() {
             Start();
             Run("click MapsButton", "wait 0.1", "click MapItem0", "wait 0.1", "axis Walk 1", "frames 1");
             var input = Find<PlayerInputProvider>();
@@ -199,7 +199,7 @@ namespace quicken.Tests {
         }
 
         [Fact]
-        public void J28_LazyMonoReference_FindsAgainAfterDestroy() {
+        public void LazyMonoReference_FindsAgainAfterDestroy() {
             Start("Game");
             var lazy = new LazyMonoReference<PauseManager>();
             var first = lazy.Get();

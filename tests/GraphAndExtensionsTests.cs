@@ -6,17 +6,17 @@ using Xunit;
 
 namespace quicken.Tests
 {
-    public class PureJobsTests
+    public class GraphAndExtensionsTests
     {
         static Vector2 V(float x, float y) => new Vector2(x, y);
 
         static bool Crosses(Vector2 a, Vector2 b, Vector2 x, Vector2 y) =>
             !(a == x || a == y || b == x || b == y) && Connectome.IsIntersecting(a, b, x, y);
 
-        // ---------- J24 Connectome ----------
+        // ---------- Connectome ----------
 
         [Fact]
-        public void J24_Populate_FixedSeed_BuildsSymmetricReproducibleGraph_AndCanDropCrossings()
+        public void Populate_FixedSeed_BuildsSymmetricReproducibleGraph_AndCanDropCrossings()
         {
             var c = new Connectome { seed = 42, count = 16, siteRadiusMin = 1f, siteRadiusMax = 4f };
             c.Populate();
@@ -113,10 +113,10 @@ namespace quicken.Tests
             Assert.True(c[0, 1]);
         }
 
-        // ---------- J25 CollectionExtensions ----------
+        // ---------- CollectionExtensions ----------
 
         [Fact]
-        public void J25_RandomPicksCoverEveryItem_FilterAndSwap()
+        public void RandomPicksCoverEveryItem_FilterAndSwap()
         {
             UnityEngine.Random.InitState(7);
             var arr = new[] { "a", "b", "c" };
@@ -202,10 +202,10 @@ namespace quicken.Tests
             Assert.Equal(4, new List<int> { 4 }.NthOrderStatistic(0));
         }
 
-        // ---------- J26 Vector / Color / Numeric extensions ----------
+        // ---------- Vector / Color / Numeric extensions ----------
 
         [Fact]
-        public void J26_CircleSnapDirectionHueAndColorMath()
+        public void CircleSnapDirectionHueAndColorMath()
         {
             var east = VectorExtensions.CircleDirection(1, 4);
             Assert.Equal(1f, east.x, 5); Assert.Equal(0f, east.y, 5);
@@ -256,10 +256,10 @@ namespace quicken.Tests
             }
         }
 
-        // ---------- J27 HistoryStack ----------
+        // ---------- HistoryStack ----------
 
         [Fact]
-        public void J27_HistoryStack_PushPeekPop_IsLastInFirstOut()
+        public void HistoryStack_PushPeekPop_IsLastInFirstOut()
         {
             var h = new HistoryStack<string>(5);
             h.Push("a"); h.Push("b"); h.Push("c");
