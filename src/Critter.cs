@@ -26,7 +26,7 @@ namespace quicken
 			this.controller = controller;
 			// Layer 7 marks the hero and 11 other critters; CritterSkin and DebugCheckpointClient
 			// test the same numbers.
-			gameObject.layer = isHero ? 7 : 11;
+			gameObject.layer = isHero ? CollisionLayer.Hero : CollisionLayer.Monster;
 			onControllerChanged?.Invoke(this);
 		}
 

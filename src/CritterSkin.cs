@@ -27,7 +27,7 @@ namespace quicken
 		/// </summary>
 		private void OnControllerChanged(Critter obj)
 		{
-			if (critter) gameObject.SetLayerRecursively(critter.isHero ? 7 : 11);
+			if (critter) gameObject.SetLayerRecursively(critter.isHero ? CollisionLayer.Hero : CollisionLayer.Monster);
 		}
 	}
 }

@@ -26,15 +26,15 @@ namespace quicken
 
 		private void OnCheckpoinCapture()
 		{
-			// Only the object on the hero layer 7 captures or restores.
-			if (gameObject.layer == 7)
+			// Only the object on the hero layer captures or restores.
+			if (gameObject.layer == CollisionLayer.Hero)
 				state = new TransformState(transform, false);
 		}
 
 		private void OnCheckpointRecall()
 		{
 			// Recall before any capture finds no state stored yet and leaves the hero where he is.
-			if (gameObject.layer == 7)
+			if (gameObject.layer == CollisionLayer.Hero)
 				state?.Apply(transform, false);
 		}
 	}

@@ -18,7 +18,7 @@ namespace quicken
         }
 
         /// <summary>
-        /// Only non-kinematic rigidbodies on layer 6 get pushed; static colliders and kinematic
+        /// Only non-kinematic rigidbodies on the Pushable layer get pushed; static colliders and kinematic
         /// bodies are skipped.
         /// </summary>
         private void OnCollisionEnter(Collision collision)
@@ -31,7 +31,7 @@ namespace quicken
             }
 
             // Pushable layer
-            if (target.gameObject.layer != 6)
+            if (target.gameObject.layer != CollisionLayer.Pushable)
             {
                 return;
             }

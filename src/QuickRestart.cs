@@ -10,12 +10,12 @@ namespace quicken {
         }
 
         private void OnEnable() {
-            // Listens for the system player's action with id 3, which restarts the game scene.
-            player.AddInputEventDelegate(OnJump, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 3);
+            // Listens for the system player's Jump action, which restarts the game scene.
+            player.AddInputEventDelegate(OnJump, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, (int)ActionID.Jump);
         }
 
         private void OnDisable() {
-            player.RemoveInputEventDelegate(OnJump, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, 3);
+            player.RemoveInputEventDelegate(OnJump, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed, (int)ActionID.Jump);
         }
 
         private void OnJump(InputActionEventData data) {

@@ -15,7 +15,7 @@ namespace quicken {
         /// </summary>
         public SaveData() {
             var random = new System.Random();
-            this.build = "p0.1.0.13";
+            this.build = BuildConstants.version;
             this.seed = random.Next();
             this.valid = true;
             this.lookspeed = 0.6f;

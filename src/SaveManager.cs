@@ -30,7 +30,7 @@ namespace quicken
             {
                 var base_dir = string.Empty;
 
-#if  UNITY_ANDRIOD || config__develop_internal
+#if  UNITY_ANDROID || config__develop_internal
                 base_dir = Application.persistentDataPath;
 #else
                 base_dir =  Application.persistentDataPath;
@@ -119,7 +119,7 @@ namespace quicken
 
         public bool IsLoadedStateValid()
         {
-            return data != null && data.valid && data.build == "p0.1.0.13";
+            return data != null && data.valid && data.build == BuildConstants.version;
         }
 
         public bool HasSaveFile()

@@ -30,7 +30,7 @@ namespace quicken {
         public UserSettings() {
             Load();
             // Missing prefs read a version of 0, so a first launch also triggers a reset.
-            if (version != 4) {
+            if (version != currentVersion) {
                 Clear();
             }
         }

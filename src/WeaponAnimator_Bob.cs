@@ -22,8 +22,8 @@ namespace quicken
 
 		void Awake()
 		{
-			// Puts the whole weapon hierarchy on layer 8.
-			gameObject.SetLayerRecursively(8);
+			// Puts the whole weapon hierarchy on the Weapon layer.
+			gameObject.SetLayerRecursively(CollisionLayer.Weapon);
 		}
 
 		IEnumerator Start()

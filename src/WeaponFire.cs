@@ -457,7 +457,7 @@ namespace quicken
                         penetrateCount++;
                         // A hit on layer 0 stops penetration. That hit is counted and blasted, but
                         // nothing beyond it is.
-                        if (hit.collider.gameObject.layer == 0)
+                        if (hit.collider.gameObject.layer == CollisionLayer.Default)
                         {
                             hitinfo = hit;
                             break;
