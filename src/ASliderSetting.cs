@@ -49,8 +49,8 @@ namespace quicken
         /// <summary>
         /// update text values to match slider value
         /// </summary>
-        /// <param name="a">value, not used</param>
-        protected virtual void UpdateTexts(float a = 0)
+        /// <param name="value">value, not used</param>
+        protected virtual void UpdateTexts(float value = 0)
         {
             if (valueText != null)
             {

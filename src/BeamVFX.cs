@@ -61,12 +61,12 @@ namespace quicken
 					Mathf.PerlinNoise(point.y * noise.y, Time.time * noiseShift.y) - 0.5f,
 					Mathf.PerlinNoise(point.z * noise.z, Time.time * noiseShift.z) - 0.5f);
 
-				var rateOffset = new Vector3(offsetX, offsetY, offsetZ);
+				var noiseOffset = new Vector3(offsetX, offsetY, offsetZ);
 				// Sine weighting is zero at both ends and peaks mid-line, keeping the ends pinned
 				// to this transform and the end point.
-				rateOffset *= Mathf.Sin(lerpRatio * Mathf.PI);
+				noiseOffset *= Mathf.Sin(lerpRatio * Mathf.PI);
 
-				point += Vector3.Scale(rateOffset, noiseAmplitude);
+				point += Vector3.Scale(noiseOffset, noiseAmplitude);
 
 				// done!
 				points[i] = point;

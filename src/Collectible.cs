@@ -35,7 +35,7 @@ namespace quicken
         private Timeout pullTimeout;
         public Collector collector { get; private set; }
         private Timeout lifespanTimeout;
-        private bool isClaimed => (bool)collector;
+        private bool isClaimed => collector;
 
         private Vector3 claimedAtPosition;
         private Vector3 perlinOffset;

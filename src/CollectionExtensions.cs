@@ -167,16 +167,16 @@ public static class CollectionExtensions
     /// </summary>
     public static int Filter<T>(this IEnumerable<T> candidates, T[] results, System.Predicate<T> predicate)
     {
-        int num = 0;
+        int count = 0;
         foreach (T candidate in candidates)
         {
-            if (num >= results.Length)
-                return num;
+            if (count >= results.Length)
+                return count;
 
             if (predicate(candidate))
-                results[num++] = candidate;
+                results[count++] = candidate;
         }
-        return num;
+        return count;
     }
 
     public static List<T> Filter<T>(this IEnumerable<T> candidates, System.Predicate<T> predicate)

@@ -241,16 +241,14 @@ public class Connectome
         {
             for (var j = 0; j < uniform.Length; j += 1)
             {
-                float minDistanceSquared = float.MaxValue;
+                float minDistance = float.MaxValue;
                 int closestPointIndex = -1;
                 for (int k = 0; k < points.Length; k++)
                 {
-                    // This holds a plain distance, not a squared one, which gives the same nearest
-                    // point.
-                    float distanceSquared = Vector2.Distance(uniform[j], points[k]);
-                    if (distanceSquared < minDistanceSquared)
+                    float distance = Vector2.Distance(uniform[j], points[k]);
+                    if (distance < minDistance)
                     {
-                        minDistanceSquared = distanceSquared;
+                        minDistance = distance;
                         closestPointIndex = k;
                     }
                 }
@@ -371,11 +369,11 @@ public class Connectome
             {
                 Vector2 p1 = sites[j];
                 Vector2 p2 = sites[paired[j]];
-                Vector2 min2max = p1 - p2;
+                Vector2 direction = p1 - p2;
                 Vector2 center = Vector2.Lerp(p1, p2, 0.5f);
                 float distance = (radiuses[j] + radiuses[paired[j]]) / 2f;
                 // When two sites coincide, normalized gives zero, so both land on the midpoint.
-                Vector2 push = min2max.normalized * distance;
+                Vector2 push = direction.normalized * distance;
                 p1 = center + push;
                 p2 = center - push;
                 // Assign sites just like before, but push the points away from each other.
@@ -400,7 +398,7 @@ public class Connectome
         for (int i = 0; i < sites.Length; i++)
         {
             List<KeyValuePair<int, float>> sorted = SortedDistances(sites, i);
-            int num = 0;
+            int linkedCount = 0;
             for (int j = 0; j < sorted.Count; j++)
             {
                 int n = sorted[j].Key;
@@ -409,8 +407,8 @@ public class Connectome
                 if (n != i && !connectome[n, i])
                 {
                     connectome[i, n] = true;
-                    num++;
-                    if (num >= neighbours)
+                    linkedCount++;
+                    if (linkedCount >= neighbours)
                         break;
                 }
             }
@@ -608,19 +606,19 @@ public class Connectome
         Vector2 r = line1point2 - line1point1;
         Vector2 s = line2point1 - line2point2;
         Vector2 q = line1point1 - line2point1;
-        float num = s.y * q.x - s.x * q.y;
-        float num2 = r.x * q.y - r.y * q.x;
-        float num3 = r.y * s.x - r.x * s.y;
-        if (num3 == 0)
+        float tNumerator = s.y * q.x - s.x * q.y;
+        float uNumerator = r.x * q.y - r.y * q.x;
+        float denominator = r.y * s.x - r.x * s.y;
+        if (denominator == 0)
         {
             return false; // lines are parallel
         }
-        if (num3 > 0)
+        if (denominator > 0)
         {
-            if (num < 0 || num > num3 || num2 < 0f || num2 > num3)
+            if (tNumerator < 0 || tNumerator > denominator || uNumerator < 0f || uNumerator > denominator)
                 return false;
         }
-        else if (num > 0f || num < num3 || num2 > 0f || num2 < num3)
+        else if (tNumerator > 0f || tNumerator < denominator || uNumerator > 0f || uNumerator < denominator)
             return false;
         return true;
     }
@@ -702,9 +700,9 @@ public class Connectome
         else
         {
             // Two solutions.
-            t = (float)((-B + Mathf.Sqrt(det)) / (2 * A));
+            t = (-B + Mathf.Sqrt(det)) / (2 * A);
             intersection1 = new Vector2(point1.x + t * dx, point1.y + t * dy);
-            t = (float)((-B - Mathf.Sqrt(det)) / (2 * A));
+            t = (-B - Mathf.Sqrt(det)) / (2 * A);
             intersection2 = new Vector2(point1.x + t * dx, point1.y + t * dy);
             return 2;
         }
@@ -754,14 +752,14 @@ public class Connectome
     /// </summary>
     public static List<KeyValuePair<int, float>> SortedDistances(Vector2[] sites, int site)
     {
-        List<KeyValuePair<int, float>> hlist = new List<KeyValuePair<int, float>>();
+        List<KeyValuePair<int, float>> distances = new List<KeyValuePair<int, float>>();
         for (int i = 0; i < sites.Length; i++)
         {
-            float x = Vector2.Distance(sites[site], sites[i]);
-            hlist.Add(new KeyValuePair<int, float>(i, x));
+            float distance = Vector2.Distance(sites[site], sites[i]);
+            distances.Add(new KeyValuePair<int, float>(i, distance));
         }
-        hlist.Sort((KeyValuePair<int, float> a, KeyValuePair<int, float> b) => a.Value.CompareTo(b.Value));
-        return hlist;
+        distances.Sort((KeyValuePair<int, float> a, KeyValuePair<int, float> b) => a.Value.CompareTo(b.Value));
+        return distances;
     }
 
     public static float[,] DistanceMap(Vector2[] sites)

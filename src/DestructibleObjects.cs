@@ -15,7 +15,7 @@ namespace quicken
         public GameObject corpse;
         private Collider collider;
         public int hpMissing => hpTotal - hp;
-        public float healthPercent => (float)hp / (float)hpTotal;
+        public float healthPercent => (float)hp / hpTotal;
         public static event Action<HitPointEvent> onChange;
         public static event Action<DestructibleObjects> onKilled;
         public static event Action<DestructibleObjects, Vector3> onHit;
@@ -43,8 +43,8 @@ namespace quicken
                 return;
             }
 
-            var epicenter = collider.ClosestPoint(blast.epicenter);
-            var distance = Vector3.Distance(blast.epicenter, epicenter);
+            var surfacePosition = collider.ClosestPoint(blast.epicenter);
+            var distance = Vector3.Distance(blast.epicenter, surfacePosition);
             if (distance > blast.config.radius)
             {
                 return; //don't care

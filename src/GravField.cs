@@ -60,19 +60,19 @@ namespace quicken
 
 			var matrix = transform.localToWorldMatrix;
 			var direction = acceleration.normalized * 3f;
-			var zero_ = Vector3.zero;
+			var origin = Vector3.zero;
 			
 			if (collider)
 			{
-				zero_ = transform.InverseTransformPoint(collider.bounds.center);
+				origin = transform.InverseTransformPoint(collider.bounds.center);
 			}
 
 			Gizmos.matrix = matrix;
 			Gizmos.color = Color.yellow;
 
-			Gizmos.DrawRay(zero_, direction);
-			Gizmos.DrawWireCube(zero_, new Vector3(1, 1, 0));
-			Gizmos.DrawWireSphere(zero_ + direction, 0.1f);
+			Gizmos.DrawRay(origin, direction);
+			Gizmos.DrawWireCube(origin, new Vector3(1, 1, 0));
+			Gizmos.DrawWireSphere(origin + direction, 0.1f);
 		}
 
 		private void Awake()

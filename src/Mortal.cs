@@ -17,7 +17,7 @@ namespace quicken
         public int hp;
         public int hpTotal => config.hitPoints;
         public int hpMissing => hpTotal - hp;
-        public float healthPercent => (float)hp / (float)hpTotal;
+        public float healthPercent => (float)hp / hpTotal;
         public bool isStunned => stunTimeout.inProgress;
         private CritterConfig config => owner.config;
 
@@ -89,8 +89,8 @@ namespace quicken
             }
             // Distance is measured to the nearest point of the body, not its center, so big
             // critters are caught by blasts near their edge.
-            var epicenter = owner.fps.ClosestPoint(blast.epicenter);
-            var distance = Vector3.Distance(blast.epicenter, epicenter);
+            var surfacePosition = owner.fps.ClosestPoint(blast.epicenter);
+            var distance = Vector3.Distance(blast.epicenter, surfacePosition);
             if (distance > blast.config.radius)
             {
                 return; //don't care

@@ -26,12 +26,12 @@ namespace quicken {
         }
 
         public void Pause() {
-            var wasPaused = pauseDepth;
+            var previousDepth = pauseDepth;
 
             pauseDepth++;
 
             // was unpaused, now paused?
-            if (wasPaused < 1 && pauseDepth > 0) {
+            if (previousDepth < 1 && pauseDepth > 0) {
                 // A tiny non-zero scale rather than zero, so time still advances marginally.
                 Time.timeScale = 0.00000001f;
                 isPaused = true;
@@ -41,7 +41,7 @@ namespace quicken {
         }
 
         public void Unpause() {
-            var wasPaused = pauseDepth;
+            var previousDepth = pauseDepth;
 
             pauseDepth--;
             // Extra Unpause calls cannot push the depth below zero and cause a later Pause to be
@@ -49,7 +49,7 @@ namespace quicken {
             pauseDepth = pauseDepth.Max(0);
 
             // was paused, now unpaused?
-            if (wasPaused > 0 && pauseDepth < 1) {
+            if (previousDepth > 0 && pauseDepth < 1) {
                 Time.timeScale = 1f;
                 isPaused = false;
                 onUnpause?.Invoke(this);

@@ -223,15 +223,15 @@ namespace quicken
 			// https://forum.unity.com/threads/is-there-a-rotatetowards-equivalent-for-vector3.525925/#post-3748605
 
 			var difference = lookaheadTarget - transform.position;
-			var direction = difference.normalized;// aka "rotateTo"
+			var to = difference.normalized;// aka "rotateTo"
 			var v = rigidbody.velocity;
-			var direction2 = v.normalized;// aka "rotateFrom"
+			var from = v.normalized;// aka "rotateFrom"
 			var speed = rigidbody.velocity.magnitude;
 			// Slerp's t is clamped to 1, so large angle rates or frame times snap straight to the
 			// target direction.
-			direction2 = Vector3.Slerp(direction2, direction, projectileConfig.curveAnglePerSecond * Ramp(projectileConfig.curveRamp) * Time.deltaTime);
+			from = Vector3.Slerp(from, to, projectileConfig.curveAnglePerSecond * Ramp(projectileConfig.curveRamp) * Time.deltaTime);
 			// Speed is kept, so curving changes only the heading.
-			rigidbody.velocity = direction2 * speed;
+			rigidbody.velocity = from * speed;
 		}
 
 		void CurveForce()
@@ -343,9 +343,7 @@ namespace quicken
 			// Example: ramp distance 10 and 5 travelled gives t 0.5, which the InExpo ease keeps
 			// close to zero; it reaches 1 at 10.
 			var t = Mathf.InverseLerp(0, distance, d);
-			var b = DOVirtual.EasedValue(0f, 1f, t, Ease.InExpo);
-
-			return b;
+			return DOVirtual.EasedValue(0f, 1f, t, Ease.InExpo);
 		}
 
 

@@ -23,11 +23,11 @@ namespace quicken
 			collider.isTrigger = true;
 		}
 
-		void OnTriggerEnter(Collider collider)
+		void OnTriggerEnter(Collider other)
 		{
 			if (owner.fps.velocity.magnitude < minSpeedToTrigger) return;
 
-			var critter = collider.GetComponent<Critter>();
+			var critter = other.GetComponent<Critter>();
 			if(!critter)return;
 
 			// Skips anyone on the owner's side, so allies are never rammed.

@@ -149,8 +149,8 @@ namespace quicken
 		{
 			var delta = p - center;
 			var projectedHeight = Vector3.Project(delta, up).magnitude;
-			var delta2 = Vector3.ProjectOnPlane(delta, up);
-			var projectedRadius = delta2.magnitude;
+			var radialDelta = Vector3.ProjectOnPlane(delta, up);
+			var projectedRadius = radialDelta.magnitude;
 			// Example: radius 10, thickness 1 and progress 0.5 only accept points between 4 and 5
 			// from the axis.
 			return projectedHeight < height && projectedRadius > innerRadius && projectedRadius < outerRadius;
@@ -159,11 +159,11 @@ namespace quicken
 		public void Blast(Vector3 p)
 		{
 			// The push direction runs out from the centre across the ring plane.
-			var p2 = new Plane(up, center).ClosestPointOnPlane(p); // "flatten" the impact on xz plane
+			var flatPoint = new Plane(up, center).ClosestPointOnPlane(p); // "flatten" the impact on xz plane
 			new BlastEvent(
 					blast,
-					p2,
-					p2 - center,
+					flatPoint,
+					flatPoint - center,
 					causedByHero: causedByHero
 				).Invoke();
 		}

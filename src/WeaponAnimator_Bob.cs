@@ -16,7 +16,7 @@ namespace quicken
 
 
 		Quaternion targetRotation;
-		Vector3 positionOffset;
+		Vector3 restPosition;
 
 		float phase = 0f;
 
@@ -31,7 +31,7 @@ namespace quicken
 			yield return new WaitUntil(() => ServiceLocator.Available<CritterManager>());
 			// The rest position is captured only once, after the critter manager exists; earlier
 			// Updates lerp toward a zero offset.
-			positionOffset = target.localPosition;
+			restPosition = target.localPosition;
 		}
 
 		private void Update()
@@ -58,7 +58,7 @@ namespace quicken
 				);
 				offset = Vector3.Scale(offset, bob.bobAmount * amountscale);
 
-				target.localPosition = Vector3.Lerp(target.localPosition, positionOffset + offset, Time.deltaTime * bob.bobLerpSpeed);
+				target.localPosition = Vector3.Lerp(target.localPosition, restPosition + offset, Time.deltaTime * bob.bobLerpSpeed);
 			}
 		}
 	}

@@ -531,14 +531,14 @@ namespace quicken
                     RaycastHit hit = penetrateCache[i];
                     // Hits without a rigidbody or Critter are always blasted. Only critter hits
                     // are de-duplicated.
-                    Critter penetratedHit = hit.rigidbody?.GetComponent<Critter>();
-                    if (penetratedHit)
+                    Critter penetratedCritter = hit.rigidbody?.GetComponent<Critter>();
+                    if (penetratedCritter)
                     {
-                        if (crittersPenetrated.Contains(penetratedHit))
+                        if (crittersPenetrated.Contains(penetratedCritter))
                         {
                             continue;
                         }
-                        crittersPenetrated.Add(penetratedHit);
+                        crittersPenetrated.Add(penetratedCritter);
                     }
                     Blast(weapon.blast, hit.point);
                 }

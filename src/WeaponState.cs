@@ -124,20 +124,19 @@ namespace quicken
             if (isReloading)
             {
                 FPSController fpsController = controller.owner.fps;
-                // This is a rate multiplier, not a frame time. Being grounded and moving fast each
-                // scale reload speed, and both can apply together.
-                float deltaTime = 1f;
+                // Being grounded and moving fast each scale reload speed, and both can apply together.
+                float reloadSpeed = 1f;
                 if (fpsController.isGrounded)
                 {
-                    deltaTime *= weapon.reloadGrounded;
+                    reloadSpeed *= weapon.reloadGrounded;
                 }
 
                 if (fpsController.velocity.magnitude >= weapon.reloadSpeedingThreshold)
                 {
-                    deltaTime *= weapon.reloadSpeeding;
+                    reloadSpeed *= weapon.reloadSpeeding;
                 }
 
-                reloadTimeout.Burn(deltaTime);
+                reloadTimeout.Burn(reloadSpeed);
                 if (reloadTimeout.isCompleted)
                 {
                     isReloading = false;
