@@ -41,13 +41,13 @@ namespace quicken.Example {
         }
 
         public static void Execute(string line) {
-            var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            string arg(int i) => w.Length > i ? w[i] : throw new ArgumentException($"'{line}': missing argument");
+            var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string arg(int i) => words.Length > i ? words[i] : throw new ArgumentException($"'{line}': missing argument");
             float num(int i) => float.Parse(arg(i), CultureInfo.InvariantCulture);
             // Object names may hold spaces: a name is the rest of the line, or all but its last word.
-            string name(int drop = 0) => string.Join(" ", w.Skip(1).Take(w.Length - 1 - drop));
+            string name(int drop = 0) => string.Join(" ", words.Skip(1).Take(words.Length - 1 - drop));
             var player = ReInput.players.GetSystemPlayer();
-            switch (w[0]) {
+            switch (words[0]) {
                 case "wait": EngineLoop.Seconds(num(1)); break;
                 case "frames": EngineLoop.Frames((int)num(1)); break;
                 case "key": Input.SetKey(Enum.Parse<KeyCode>(arg(1)), arg(2) == "down"); break;
@@ -57,9 +57,9 @@ namespace quicken.Example {
                 case "hover": ExecuteEvents.Hover(Find(name())); break;
                 case "drag": ExecuteEvents.Drag(Find(name())); break;
                 case "submit": ExecuteEvents.Submit(Find(name())); break;
-                case "slider": Find(name(1)).GetComponentInChildren<Slider>().value = num(w.Length - 1); break;
-                case "toggle": Find(name(1)).GetComponentInChildren<Toggle>().isOn = w[w.Length - 1] == "on"; break;
-                case "dump": if (w.Length > 1) DumpObject(Find(name())); else Dump(); break;
+                case "slider": Find(name(1)).GetComponentInChildren<Slider>().value = num(words.Length - 1); break;
+                case "toggle": Find(name(1)).GetComponentInChildren<Toggle>().isOn = words[words.Length - 1] == "on"; break;
+                case "dump": if (words.Length > 1) DumpObject(Find(name())); else Dump(); break;
                 case "quit": Application.Quit(); break;
                 default: throw new ArgumentException($"unknown command '{line}'");
             }

@@ -79,8 +79,8 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Vector3 V(Vector3 a, Vector3 b, float p) { return a + (b - a) * p; }
-        static float F(float a, float b, float p) { return a + (b - a) * p; }
+        static Vector3 LerpVector3(Vector3 a, Vector3 b, float p) { return a + (b - a) * p; }
+        static float LerpFloat(float a, float b, float p) { return a + (b - a) * p; }
 
         public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
 
@@ -93,7 +93,7 @@ namespace DG.Tweening
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return TweenManager.Value(target, () => target.localScale, v => target.localScale = v, endValue, duration, V);
+            return TweenManager.Value(target, () => target.localScale, v => target.localScale = v, endValue, duration, LerpVector3);
         }
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
@@ -145,7 +145,7 @@ namespace DG.Tweening
                 int n = keys.Length - 1;
                 float x = e * n;
                 int i = Math.Min((int)Math.Floor(x), n - 1);
-                target.localRotation = start * Quaternion.Euler(V(keys[i], keys[i + 1], x - i));
+                target.localRotation = start * Quaternion.Euler(LerpVector3(keys[i], keys[i + 1], x - i));
             }).SetEase(Ease.Linear);
         }
 
@@ -153,7 +153,7 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this Rigidbody target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return TweenManager.Value(target, () => target.position, v => target.position = snapping ? Round(v) : v, endValue, duration, V);
+            return TweenManager.Value(target, () => target.position, v => target.position = snapping ? Round(v) : v, endValue, duration, LerpVector3);
         }
 
         public static Tweener DORotate(this Rigidbody target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
@@ -165,14 +165,14 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this Material target, float endValue, float duration)
         {
-            return TweenManager.Value(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, F);
+            return TweenManager.Value(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, LerpFloat);
         }
 
         // UI Image
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            return TweenManager.Value(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, F);
+            return TweenManager.Value(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, LerpFloat);
         }
 
         public static Tweener DOColor(this Image target, Color endValue, float duration)
@@ -183,7 +183,7 @@ namespace DG.Tweening
         public static Tweener DOFillAmount(this Image target, float endValue, float duration)
         {
             endValue = Math.Max(0f, Math.Min(1f, endValue));
-            return TweenManager.Value(target, () => target.fillAmount, v => target.fillAmount = v, endValue, duration, F);
+            return TweenManager.Value(target, () => target.fillAmount, v => target.fillAmount = v, endValue, duration, LerpFloat);
         }
 
         // AudioSource
@@ -191,14 +191,14 @@ namespace DG.Tweening
         public static Tweener DOFade(this AudioSource target, float endValue, float duration)
         {
             endValue = Math.Max(0f, Math.Min(1f, endValue));
-            return TweenManager.Value(target, () => target.volume, v => target.volume = v, endValue, duration, F);
+            return TweenManager.Value(target, () => target.volume, v => target.volume = v, endValue, duration, LerpFloat);
         }
 
         // TextMeshPro
 
         public static Tweener DOFade(this TMPro.TMP_Text target, float endValue, float duration)
         {
-            return TweenManager.Value(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, F);
+            return TweenManager.Value(target, () => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, LerpFloat);
         }
 
         // Helpers

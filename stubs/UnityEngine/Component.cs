@@ -61,7 +61,7 @@ namespace UnityEngine {
 
     public class MonoBehaviour : Behaviour {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal bool awoken, onEnableCalled, started, startRunning;
+        internal bool awoken, onEnableCalled, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }

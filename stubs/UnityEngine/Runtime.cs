@@ -6,8 +6,8 @@ using System.Text.Json;
 
 namespace UnityEngine {
     public static class Time {
-        static float frameTime, frameDelta, unscaledFrameDelta;
-        public static float time => EngineLoop.inFixedStep ? fixedTime : frameTime;
+        static float scaledTime, frameDelta, unscaledFrameDelta;
+        public static float time => EngineLoop.inFixedStep ? fixedTime : scaledTime;
         public static float deltaTime => EngineLoop.inFixedStep ? fixedDeltaTime : frameDelta;
         public static float unscaledDeltaTime => unscaledFrameDelta;
         public static float unscaledTime { get; private set; }
@@ -20,11 +20,11 @@ namespace UnityEngine {
             frameCount++;
             unscaledFrameDelta = dt;
             frameDelta = dt * timeScale;
-            frameTime += frameDelta;
+            scaledTime += frameDelta;
             unscaledTime += dt;
         }
         internal static void ResetClock() {
-            frameTime = frameDelta = unscaledFrameDelta = 0; unscaledTime = 0; fixedTime = 0; frameCount = 0;
+            scaledTime = frameDelta = unscaledFrameDelta = 0; unscaledTime = 0; fixedTime = 0; frameCount = 0;
             timeScale = 1f; fixedDeltaTime = 0.02f;
         }
     }

@@ -110,11 +110,11 @@ namespace UnityEngine
             get
             {
                 double[] a = ToArray(this);
-                double[] inv = Cofactors(a, out double det);
+                double[] inv = Adjugate(a, out double det);
                 if (det == 0) return zero;
-                double id = 1.0 / det;
+                double invDet = 1.0 / det;
                 Matrix4x4 r = new Matrix4x4();
-                for (int i = 0; i < 16; i++) r[i / 4, i % 4] = (float)(inv[i] * id);
+                for (int i = 0; i < 16; i++) r[i / 4, i % 4] = (float)(inv[i] * invDet);
                 return r;
             }
         }
@@ -128,7 +128,7 @@ namespace UnityEngine
         }
 
         // Returns the adjugate (row-major) and the determinant.
-        static double[] Cofactors(double[] m, out double det)
+        static double[] Adjugate(double[] m, out double det)
         {
             double[] inv = new double[16];
             inv[0] = m[5] * m[10] * m[15] - m[5] * m[11] * m[14] - m[9] * m[6] * m[15] + m[9] * m[7] * m[14] + m[13] * m[6] * m[11] - m[13] * m[7] * m[10];
