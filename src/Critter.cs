@@ -24,8 +24,8 @@ namespace quicken
 		public void SetController(Controller controller)
 		{
 			this.controller = controller;
-			// Layer 7 marks the hero and 11 other critters; CritterSkin and DebugCheckpointClient
-			// test the same numbers.
+			// The Hero layer marks the hero and the Monster layer other critters; CritterSkin and
+			// DebugCheckpointClient use the same layers.
 			gameObject.layer = isHero ? CollisionLayer.Hero : CollisionLayer.Monster;
 			onControllerChanged?.Invoke(this);
 		}

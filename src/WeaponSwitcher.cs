@@ -160,11 +160,12 @@ namespace quicken
             }
             // Mod wraps past either end, once a loadout with weapons is known: key 5 with 3
             // weapons selects index 1, and the already-equipped check runs on the wrapped index.
-            if (weaponIndex == NumericExtensions.Mod(index, weapons.Length))
+            index = NumericExtensions.Mod(index, weapons.Length);
+            if (weaponIndex == index)
             {
                 return;
             }
-            weaponIndex = NumericExtensions.Mod(index, weapons.Length);
+            weaponIndex = index;
             controller.weapon = weapons[weaponIndex];
             onSwap?.Invoke(this);
         }
